@@ -70,10 +70,10 @@ public class ButtonController : MonoBehaviour
     /// Only records the colours; the material changes on the next Update, so several calls in one
     /// frame cost one write.
     /// </summary>
-    public void SetColors(Color iTopColor, Color iBotColor)
+    public void SetColors(Color NormalColor, Color HighlightedColor)
     {
-        TopColor = iTopColor;
-        BotColor = iBotColor;
+        TopColor = NormalColor;
+        BotColor = HighlightedColor;
         ColorsToSet = true;
     }
 
@@ -126,7 +126,7 @@ public class ButtonController : MonoBehaviour
     /// Forced flags set a fixed state without sound: press means state 0, unpress state 1; with
     /// neither, the button plays a sound and moves to the next state.
     /// </summary>
-    public void IBeenClicked(bool ForcePress, bool ForceUnpress, bool ForceInactive)
+    public void IBeenClicked(bool ForcePress = false, bool ForceUnpress = false, bool ForceInactive = false)
     {
 
         // An inactive button only changes when ForceInactive is set; otherwise it plays the

@@ -30,7 +30,11 @@ public class GameController : MonoBehaviour {
 
 		PlayingSandBox                    = (1<<7) | 7,
 		PlayingSolo                       = (1<<7) | 8,
-		PlayingAIOp                       = (1<<7) | 9
+		PlayingAIOp                       = (1<<7) | 9,
+
+		MainScr                           = (1<<5),
+		Main                              = (1<<6),
+		Playing                           = (1<<7)
 	};
 
 	public ButtonController SkipTurnController;
@@ -78,14 +82,14 @@ public class GameController : MonoBehaviour {
 		ShowedSolution = false;
 		AISkipedCnt = 0;
 
-		if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIHarderA || CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIHarderC) { // if the AI opponent uses the NN then do the human turn first
+		if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpUPOnAttractors || CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpUPOnEnergy) { // if the AI opponent uses the NN then do the human turn first
 			SwitchTurns(true, false);
 
 			// once the game loads the level then load the proper NN to be used 
 			try {
 				
 				string ResourceName;
-				if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIHarderA)
+				if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpUPOnAttractors)
 					ResourceName = CurrLevel.NetPointer.GetNodesCount () + "_" + CurrLevel.NetHashID + "UP_ModelOnAttractors";
 				else
 					ResourceName = CurrLevel.NetPointer.GetNodesCount () + "_" + CurrLevel.NetHashID + "UP_ModelOnEnergy";
@@ -106,7 +110,7 @@ public class GameController : MonoBehaviour {
 
 		} 
 		// if it is the easier levels AI then the AI takes the first turn
-		else if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIEasierA || CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIEasierC) {
+		else if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpDOWNOnAttractors || CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpDOWNOnEnergy) {
 			SwitchTurns (false, true);
 		}
 	}
@@ -123,28 +127,25 @@ public class GameController : MonoBehaviour {
 		if (CountingMoves > -1) { 
 
 			switch(CurrLevel.MyGameType){
-			case CCNet.LevelsPack.GameType.IntroA:
-				Win = false;
-				break;
-			case CCNet.LevelsPack.GameType.SoloAIA: // solo AI trying to find proper number of attractors
+			case CCNet.LevelsPack.GameType.SetAttractors: // solo AI trying to find proper number of attractors
 				Win = CurrLevel.ValueA <= NetworkControllerScript.MyCCNetwork.GetAttractorsCount () && NetworkControllerScript.MyCCNetwork.GetAttractorsCount () <= CurrLevel.ValueB;
 				break;
-			case CCNet.LevelsPack.GameType.SoloAINetStructure: // solo AI trying to at least one cycle of particular length; structure focused
+			case CCNet.LevelsPack.GameType.SetCycleLength: // solo AI trying to at least one cycle of particular length; structure focused
 				Win = CurrLevel.ValueA <= NetworkControllerScript.MyCCNetwork.GetBiggestCycle () && NetworkControllerScript.MyCCNetwork.GetBiggestCycle () <= CurrLevel.ValueB;
 				break;
-			case CCNet.LevelsPack.GameType.SoloAIEnergiseOurNet: // solo AI trying to make the net not energy redundant; energy focused
+			case CCNet.LevelsPack.GameType.SetEnergy: // solo AI trying to make the net not energy redundant; energy focused
 				Win = CurrLevel.ValueA <= NetworkControllerScript.MyCCNetwork.GetMeanEnergy () && NetworkControllerScript.MyCCNetwork.GetMeanEnergy () <= CurrLevel.ValueB;
 				break;
-			case CCNet.LevelsPack.GameType.OpAIHarderA:
+			case CCNet.LevelsPack.GameType.OpUPOnAttractors:
 				Win = NetworkControllerScript.MyCCNetwork.GetAttractorsCount () > 1; 
 				break;
-			case CCNet.LevelsPack.GameType.OpAIEasierA:  // case reach 1 attractor
+			case CCNet.LevelsPack.GameType.OpDOWNOnAttractors:  // case reach 1 attractor
 				Win = NetworkControllerScript.MyCCNetwork.GetAttractorsCount () == 1; 
 				break;
-			case CCNet.LevelsPack.GameType.OpAIHarderC:
+			case CCNet.LevelsPack.GameType.OpUPOnEnergy:
 				Win = NetworkControllerScript.MyCCNetwork.GetMeanEnergy () > 0f;
 				break;
-			case CCNet.LevelsPack.GameType.OpAIEasierC:
+			case CCNet.LevelsPack.GameType.OpDOWNOnEnergy:
 				Win = NetworkControllerScript.MyCCNetwork.GetMeanEnergy () == 0f;
 				break;
 				
@@ -158,16 +159,16 @@ public class GameController : MonoBehaviour {
 
 			// A loss only marks levels that were never solved, so an earlier win is not
 			// overwritten.
-			if (CurrLevel.MyGameState == CCNet.LevelsPack.GameState.NotSolved){
-				CurrLevel.MyGameState = CCNet.LevelsPack.GameState.NotSolvedLost;
+			if (CurrLevel.MyGameState == CCNet.LevelsPack.GameState.NotPlayed){
+				CurrLevel.MyGameState = CCNet.LevelsPack.GameState.TriedNFailed;
 				CurrLevel.RelativeDate = DateTime.Now;
 			}
 		}
 		else if (ShowedSolution) {
-			CurrLevel.MyGameState = CCNet.LevelsPack.GameState.SolvedHint;
+			CurrLevel.MyGameState = CCNet.LevelsPack.GameState.WonWithSolution;
 			CurrLevel.RelativeDate = DateTime.Now;
 		} else {
-			CurrLevel.MyGameState = CCNet.LevelsPack.GameState.Solved;
+			CurrLevel.MyGameState = CCNet.LevelsPack.GameState.Won;
 			CurrLevel.RelativeDate = DateTime.Now;
 		}
 
@@ -210,7 +211,7 @@ public class GameController : MonoBehaviour {
 			List<List<float>> AllPossibleActions = GetAllPossibleActions ();
 			List<float> ActionSelected;
 
-			if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIEasierA || CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpAIEasierC) {
+			if (CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpDOWNOnAttractors || CurrLevel.MyGameType == CCNet.LevelsPack.GameType.OpDOWNOnEnergy) {
 				// Easier opponents pick uniformly from all legal actions, including skipping the
 				// turn.
 				ActionSelected = AllPossibleActions [MyRandom.Next (AllPossibleActions.Count)];
@@ -225,7 +226,7 @@ public class GameController : MonoBehaviour {
 		}
 	}
 
-	public void SkipTurn(int AIMove){
+	public void SkipTurn(int AIMove = -1){
 		AISkipedCnt++;
 		GuiMainScript.NetworkModified ("Skipping Turn.", true, AIMove);
 	}
@@ -382,6 +383,7 @@ public class GameController : MonoBehaviour {
 			else if(Action[1] == 2){
 				int ClickedNode = (int)Math.Floor((double)((Action [2] - NodesIns) / EdgesIns));
 				int ToBeConnected = (int)((Action [2] - NodesIns) % EdgesIns / 4);
+				ToBeConnected = ToBeConnected + (ToBeConnected < ClickedNode ? 0 : 1);
 				NetworkControllerScript.RerouteEdge(AIedgeController, ClickedNode , ToBeConnected, 1);
 			} else{
 				NetworkControllerScript.KeepTempEdge (EmittingNode, ReceivingNode, 1);

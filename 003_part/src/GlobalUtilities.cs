@@ -348,7 +348,7 @@ public class GlobalUtilities : MonoBehaviour
         return st.ToString();
     }
 
-    public Color GetColor(ColorCode Code, float Transparency)
+    public Color GetColor(ColorCode Code, float Transparency = 1)
     {
         int Transp = (int)(255 * Transparency);
 

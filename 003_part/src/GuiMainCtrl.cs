@@ -3,7 +3,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using CCNet;
-using CCNet.LevelsPack;
+using static CCNet.LevelsPack;
 using UnityEngine.UI;
 
 public class GuiMainCtrl : MonoBehaviour
@@ -339,7 +339,7 @@ public class GuiMainCtrl : MonoBehaviour
                 // NetIndxSelected to be valid.
                 if (GameControllerScript.MyGameState == GameController.GameState.PlayingSandBox)
                 {
-                    CCNetwork NewPtr = new CCNetwork(0,0,new System.Random(),CCNetwork.NetType.Random);
+                    CCNetwork NewPtr = new CCNetwork(0,0,new System.Random(),CCNetwork.NetType.FirstKind);
                     GlobalUtilitiesScript.MyGameData.Levels.AddNewNet(NewPtr);
                     GameControllerScript.CurrLevel = new LevelParams(NewPtr, true);
                     GameControllerScript.CurrLevel.RelativeDate = DateTime.Now;
@@ -512,7 +512,7 @@ public class GuiMainCtrl : MonoBehaviour
                 ButtonObj.transform.parent.GetChild(4).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 FillLevelsList(GameSelectDitch.transform.GetChild(1).GetComponent<ButtonController>().MyButtonState.GetState() == 0,
                 GameSelectDitch.transform.GetChild(2).GetComponent<ButtonController>().MyButtonState.GetState() == 0,
-                LevelsPack.CompareType.Type);
+                LevelsPack.CompareType.LevelType);
                 PreviewLevel();
                 break;
             case "ButtonState":
@@ -734,7 +734,7 @@ public class GuiMainCtrl : MonoBehaviour
             //selects (or deselects) the level with that index
             #region Final click overrider is for any study button.
             case "AddSandBoxLevel":
-                CCNetwork NewNetPtr = new CCNetwork(0, 0, new System.Random(), CCNetwork.NetType.Random);
+                CCNetwork NewNetPtr = new CCNetwork(0, 0, new System.Random(), CCNetwork.NetType.FirstKind);
                 LevelParams SandBoxLevel = new LevelParams(NewNetPtr, true);
                 SandBoxLevel.RelativeDate = DateTime.Now;
                 GlobalUtilitiesScript.MyGameData.Levels.AddNewNet(NewNetPtr);
@@ -963,12 +963,12 @@ public class GuiMainCtrl : MonoBehaviour
                 NewObj.name = Lc.ToString();
                 NewObj.transform.GetChild(2).GetComponent<Text>().text = "N:" + ThisNetworkPtr.GetNodesCount() + " E:" +
                     System.Math.Round(ThisNetworkPtr.GetMeanEnergy(), 2) + " A:" + ThisNetworkPtr.GetAttractorsCount()+" T: "+
-                    ((AllShownLevels[Lc].MyGameType & LevelParams.LevelType.Attractors) != 0 ? "Attr" :
-                    ((AllShownLevels[Lc].MyGameType & LevelParams.LevelType.Cycles) != 0 ? "Cycl" :
-                    ((AllShownLevels[Lc].MyGameType & LevelParams.LevelType.Energy) != 0 ? "Enrg" :
-                    ((AllShownLevels[Lc].MyGameType & LevelParams.LevelType.CycleEnergy) != 0 ? "C_E" :
-                    ((AllShownLevels[Lc].MyGameType & LevelParams.LevelType.DetattrEnergy) != 0 ? "D_E" :
-                    ((AllShownLevels[Lc].MyGameType & LevelParams.LevelType.CycleAttractors) != 0 ? "C_A" : "D_A"))))));
+                    (AllShownLevels[Lc].MyGameType == GameType.SetAttractors ? "Attr" :
+                    (AllShownLevels[Lc].MyGameType == GameType.SetCycleLength ? "Cycl" :
+                    (AllShownLevels[Lc].MyGameType == GameType.SetEnergy ? "Enrg" :
+                    (AllShownLevels[Lc].MyGameType == GameType.OpUPOnEnergy ? "C_E" :
+                    (AllShownLevels[Lc].MyGameType == GameType.OpDOWNOnEnergy ? "D_E" :
+                    (AllShownLevels[Lc].MyGameType == GameType.OpUPOnAttractors ? "C_A" : "D_A"))))));
                 NewObj.GetComponent<Button>().onClick.AddListener(() => ButtonPressed(NewObj));
                 ButtonController ThisBc = NewObj.transform.GetChild(3).GetComponent<ButtonController>();
                 // Start is called by hand so the button state exists before SetState, because
@@ -976,20 +976,20 @@ public class GuiMainCtrl : MonoBehaviour
                 ThisBc.Start();
                 switch (AllShownLevels[Lc].MyGameState)
                 {
-                    case LevelsPack.GameState.NotTried:
+                    case LevelsPack.GameState.NotPlayed:
                                 ThisBc.MyButtonState.SetState(1);
                                 break;
-                    case LevelsPack.GameState.Failed:
+                    case LevelsPack.GameState.TriedNFailed:
                                 ThisBc.MyButtonState.SetState(0);
                                 ThisBc.SetColors(NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red),
                                                  HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red));
                                 break;
-                    case LevelsPack.GameState.SolutionSeen:
+                    case LevelsPack.GameState.WonWithSolution:
                                 ThisBc.MyButtonState.SetState(0);
                                 ThisBc.SetColors(NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow),
                                                  HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow));
                                 break;
-                    case LevelsPack.GameState.Finished:
+                    case LevelsPack.GameState.Won:
                                 ThisBc.MyButtonState.SetState(0);
                                 ThisBc.SetColors(NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green),
                                                  HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green));
@@ -1061,7 +1061,7 @@ public class GuiMainCtrl : MonoBehaviour
         }
         else if(LevelListDitch.transform.GetChild(1).GetChild(3).GetComponent<ButtonController>().MyButtonState.GetState() == 0)
         {
-            return LevelsPack.CompareType.Type;
+            return LevelsPack.CompareType.LevelType;
         }
         return LevelsPack.CompareType.LevelState;
     }
@@ -1529,7 +1529,7 @@ public class GuiMainCtrl : MonoBehaviour
         EDCanvasTr.GetChild(4).GetComponent<Text>().text = NetworkControllerScript.GetWinConditionString(GameControllerScript.CurrLevel);
         // Sandbox levels show an edited date instead of progress. Child 8 is shown only from the
         // sandbox menu, not while playing.
-        if (GameControllerScript.CurrLevel.MyGameType == LevelParams.LevelType.SandBox)
+        if (GameControllerScript.CurrLevel.MyGameType == GameType.SandBox)
         {
             if (GameControllerScript.MyGameState == GameController.GameState.MainScrSandBox)
             {
@@ -1549,18 +1549,18 @@ public class GuiMainCtrl : MonoBehaviour
             EDCanvasTr.GetChild(6).gameObject.SetActive(true);
             switch (GameControllerScript.CurrLevel.MyGameState)
             {
-                case LevelsPack.GameState.NotTried:
+                case LevelsPack.GameState.NotPlayed:
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(1);
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You have never tried this Level.";
                     break;
-                case LevelsPack.GameState.Failed:
+                case LevelsPack.GameState.TriedNFailed:
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(0);
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).SetColors(
                         NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red),
                         HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red));
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You tried this level on " + GameControllerScript.CurrLevel.RelativeDate.ToString("dd-MMM-yy") + " end failed.";
                     break;
-                case LevelsPack.GameState.SolutionSeen:
+                case LevelsPack.GameState.WonWithSolution:
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(0);
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).SetColors(
                         NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow),
@@ -1568,7 +1568,7 @@ public class GuiMainCtrl : MonoBehaviour
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You solved this level on " + GameControllerScript.CurrLevel.RelativeDate.ToString("dd-MMM-yy") + 
                         " by looking at the solution. It will be reset in " +(GameControllerScript.CurrLevel.RelativeDate + new TimeSpan(30, 0, 0, 0) - DateTime.Now).Days + " days.";
                     break;
-                case LevelsPack.GameState.Finished:
+                case LevelsPack.GameState.Won:
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(0);
                     ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).SetColors(
                         NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green),
@@ -1636,7 +1636,7 @@ public class GuiMainCtrl : MonoBehaviour
         }
     }
     //A special version of the update function. called from other mechanisms and less frequently
-    public void NetworkModified(string CommandToAppend, bool CommingFromMove, int AIMove)
+    public void NetworkModified(string CommandToAppend, bool CommingFromMove, int AIMove = 0)
     {
         // Nothing is refreshed during the first intro state.
         if (GameControllerScript.MyGameState == GameController.GameState.IntroA)
@@ -1701,7 +1701,7 @@ public class GuiMainCtrl : MonoBehaviour
         else if (GameControllerScript.CheckWinCondition())
         {
             SoundsScript.PlaySoundEffect(Sounds.SoundType.WinLevel);
-            if (GameControllerScript.CurrLevel.MyGameState == LevelsPack.GameState.Finished)
+            if (GameControllerScript.CurrLevel.MyGameState == LevelsPack.GameState.Won)
             {
                 GlobalUtilitiesScript.MySystemInfo.Set("You finished the level successfully. You may continue playing on this level, or press the 'back' button to try another one.", GlobalUtilities.Severities.Info, true, true);
             }
@@ -1729,7 +1729,7 @@ public class GuiMainCtrl : MonoBehaviour
         {
             // Outside sandbox, permissions come from NodesParams: [0] allows removal and [1]
             // allows threshold edits.
-            if (GameControllerScript.CurrLevel.MyGameType == LevelParams.LevelType.SandBox || NetworkControllerScript.NodesParams[NodeIndxSelected][1])
+            if (GameControllerScript.CurrLevel.MyGameType == GameType.SandBox || NetworkControllerScript.NodesParams[NodeIndxSelected][1])
             {
                 CanEditThreshold = true;
                 CanEditThresholdNote = string.Empty;
@@ -1755,7 +1755,7 @@ public class GuiMainCtrl : MonoBehaviour
                 CanAddNode = true;
                 CanAddNodeNote = string.Empty;
             }
-            if (GameControllerScript.CurrLevel.MyGameType == LevelParams.LevelType.SandBox || NetworkControllerScript.NodesParams[NodeIndxSelected][0])
+            if (GameControllerScript.CurrLevel.MyGameType == GameType.SandBox || NetworkControllerScript.NodesParams[NodeIndxSelected][0])
             {
                 CanRemoveNode = true;
                 CanRemoveNodeNote = string.Empty;
@@ -1821,7 +1821,7 @@ public class GuiMainCtrl : MonoBehaviour
         {
             // EdgesParams flags: [0] allows removal, [1] allows rerouting, and [2] allows changing
             // the type.
-            if (GameControllerScript.CurrLevel.MyGameType == LevelParams.LevelType.SandBox || NetworkControllerScript.EdgesParams[EdgeIndxSelected][2])
+            if (GameControllerScript.CurrLevel.MyGameType == GameType.SandBox || NetworkControllerScript.EdgesParams[EdgeIndxSelected][2])
             {
                 CanEditThreshold = true;
                 CanEditExcitatoryNote = string.Empty;
@@ -1846,7 +1846,7 @@ public class GuiMainCtrl : MonoBehaviour
                 CanAddEdge = true;
                 CanAddEdgeNote = string.Empty;
             }
-            if (GameControllerScript.CurrLevel.MyGameType == LevelParams.LevelType.SandBox || NetworkControllerScript.EdgesParams[EdgeIndxSelected][0])
+            if (GameControllerScript.CurrLevel.MyGameType == GameType.SandBox || NetworkControllerScript.EdgesParams[EdgeIndxSelected][0])
             {
                 CanRemoveEdge = true;
                 CanRemoveEdgeNote = string.Empty;
@@ -1859,7 +1859,7 @@ public class GuiMainCtrl : MonoBehaviour
             if (InN != NetworkControllerScript.MyCCNetwork.GetEdgeInConnection(EdgeIndxSelected) ||
                 OutN != NetworkControllerScript.MyCCNetwork.GetEdgeOutConnection(EdgeIndxSelected))
             {
-                if (GameControllerScript.CurrLevel.MyGameType != LevelParams.LevelType.SandBox &&
+                if (GameControllerScript.CurrLevel.MyGameType != GameType.SandBox &&
                     !NetworkControllerScript.EdgesParams[EdgeIndxSelected][1])
                 {
                     CanApplyEdgeEditsNote = "\nThe edge selected is not Reroutable.";
@@ -1932,6 +1932,14 @@ public class GuiMainCtrl : MonoBehaviour
         EDCanvasTr.GetChild(10).GetComponent<ButtonController>().SetActive(CanRemoveEdge);
         EDCanvasTr.GetChild(11).GetComponent<ButtonController>().SetActive(CanResetEdit);
         EDCanvasTr.GetChild(12).GetComponent<ButtonController>().SetActive(IIsSomethingModified);
+    }
+
+    //the panels that SetEditActive shows for a selection. 3 is the game description, shown when nothing is selected
+    public static class EditPanelEnum
+    {
+        public const int NodesEdition = 0;
+        public const int EdgesEdition = 1;
+        public const int NonActive = 3;
     }
 
     public enum Severities

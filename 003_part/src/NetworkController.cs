@@ -72,7 +72,7 @@ public class NetworkController : MonoBehaviour {
         AllEdgeObjects = new List<GameObject>();
         NodesParams = new List<bool[]>();
         EdgesParams = new List<bool[]>();
-        MyCCNetwork = new CCNetwork(0, 0, new System.Random(), CCNetwork.NetType.eRandom);
+        MyCCNetwork = new CCNetwork(0, 0, new System.Random(), CCNetwork.NetType.FirstKind);
     }
 
     /// <summary>
@@ -114,10 +114,10 @@ public class NetworkController : MonoBehaviour {
     /// succeeds. With Construct false, the node already exists in MyCCNetwork, as when building a
     /// level, and the command is never run. Then NodeParams must hold at least two entries.
     /// </summary>
-    public int AddNode(bool Construct, bool ForceOver8, int Threshold, bool[] NodeParams = null, bool SpherePosition = true) {
+    public int AddNode(bool Construct, bool ForceOver8 = false, int Threshold = 0, bool[] NodeParams = null, bool SpherePosition = true) {
         // ForceOver8 travels in the command as 1 or -1. A rejected command is reported with the
         // 8-node warning below.
-        CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eAddNode, ForceOver8 ? 1 : -1, -1, -1);
+        CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.AddNode, ForceOver8 ? 1 : -1, -1, -1);
 
         if (Construct && CurrCommand.ExecuteMe(MyCCNetwork) || !Construct) {
             AllNodeObjects.Add(Instantiate(NodePrefab, NodeParent.transform));
@@ -193,7 +193,7 @@ public class NetworkController : MonoBehaviour {
             for (int cnt = 0; cnt < AllNodeObjects.Count; cnt++) {
                 AllNodeObjects[cnt].name = "N_" + cnt;
             }
-            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eRemoveNode, NodeIdx, -1, -1);
+            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.RemoveNode, NodeIdx, -1, -1);
             CurrCommand.ExecuteMe(MyCCNetwork);
             GuiMainScript.NodeIndxSelected = -1;
             GuiMainScript.NetworkModified(CurrCommand.ToString(), true);
@@ -249,7 +249,7 @@ public class NetworkController : MonoBehaviour {
                 AllEdgeObjects[Questionable].GetComponent<Animator>().Play("EdgeAttach");
             }
 
-            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eRemoveEdge, EdgeIdx, -1, -1);
+            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.RemoveEdge, EdgeIdx, -1, -1);
 
             // A non-zero AIMove locks the thresholds of both endpoints for the rest of the level.
             // Endpoints are read before ExecuteMe, while EdgeIdx still names this edge.
@@ -309,7 +309,7 @@ public class NetworkController : MonoBehaviour {
                 }
             }
 
-            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eChangeThreshold, NodeID, NewThreshold, -1);
+            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.SetThreshold, NodeID, NewThreshold, -1);
             CurrCommand.ExecuteMe(MyCCNetwork);
 
             GuiMainScript.NetworkModified(CurrCommand.ToString(), true, AIMove);
@@ -332,7 +332,7 @@ public class NetworkController : MonoBehaviour {
             }
 
             // Excitation is encoded in the command as 1 for excitatory and -1 otherwise.
-            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eChangeExcitation, EdgeID, NewExcitation ? 1 : -1, -1);
+            CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.SetExcitatory, EdgeID, NewExcitation ? 1 : -1, -1);
             CurrCommand.ExecuteMe(MyCCNetwork);
 
             GuiMainScript.NetworkModified(CurrCommand.ToString(), true, AIMove);
@@ -367,7 +367,7 @@ public class NetworkController : MonoBehaviour {
             AllNodeObjects[NewOutNode].GetComponent<NodeController>().SetEditable(NodeController.EditableType.Threshold, false);
         }
         
-        CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eRerouteEdge, EdgeID, NewInNode, NewOutNode);
+        CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.RerouteEdge, EdgeID, NewInNode, NewOutNode);
         CurrCommand.ExecuteMe(MyCCNetwork);
         GuiMainScript.NetworkModified(CurrCommand.ToString(), true, AIMove);
     }
@@ -473,7 +473,7 @@ public class NetworkController : MonoBehaviour {
     /// Nodes follow the state directly. Edges light up only when FromStep is true, so picking a
     /// state by hand shows no edge activity.
     /// </summary>
-    public void SetVisualToState(int NewState, bool FromStep) {
+    public void SetVisualToState(int NewState, bool FromStep = false) {
 
         MyCCNetwork.SetNetToState(NewState);
 
@@ -613,7 +613,7 @@ public class NetworkController : MonoBehaviour {
     /// a fresh preview.
     /// </summary>
     public int KeepTempEdge(int FromNodeIdx, int ToNodeIdx, int AIMove) {
-        CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.eAddEdge, FromNodeIdx, ToNodeIdx, -1);
+        CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.AddEdge, FromNodeIdx, ToNodeIdx, -1);
         if (CurrCommand.ExecuteMe(MyCCNetwork)) {
             SoundsScript.PlaySoundEffect(Sounds.SoundType.ObjectAddedVariableModified);
             if (TempEdge == null) {
@@ -659,34 +659,34 @@ public class NetworkController : MonoBehaviour {
 
     public string GetWinConditionString(CCNet.LevelsPack.LevelParams CurrLevel) {
         switch (CurrLevel.MyGameType) {
-            case (CCNet.LevelsPack.GameType.eSandbox):
+            case (CCNet.LevelsPack.GameType.SandBox):
                 return "Sandbox Level. No Win Condition";
-            case (CCNet.LevelsPack.GameType.eAttractorSum):
+            case (CCNet.LevelsPack.GameType.SetAttractors):
                 // Equal bounds ask for an exact value, and different bounds ask for a range.
                 if (CurrLevel.ValueA == CurrLevel.ValueB) {
                     return string.Format("Make the total cout of the attractors equal to {0}. Current : {1:F2}", CurrLevel.ValueA, MyCCNetwork.GetAttractorsCount());
                 } else {
                     return string.Format("Make the total cout of the attractors to be between {0} and {1}. Current : {2:F2}", CurrLevel.ValueA, CurrLevel.ValueB, MyCCNetwork.GetAttractorsCount());
                 }
-            case (CCNet.LevelsPack.GameType.eLongestCycle):
+            case (CCNet.LevelsPack.GameType.SetCycleLength):
                 if (CurrLevel.ValueA == CurrLevel.ValueB) {
                     return string.Format("Make the length of the biggest cycle equal to {0}. Current : {1:F2}", CurrLevel.ValueA, MyCCNetwork.GetBiggestCycle());
                 } else {
                     return string.Format("Make the length of the biggest cycle to be between {0} and {1}. Current : {2:F2}", CurrLevel.ValueA, CurrLevel.ValueB, MyCCNetwork.GetBiggestCycle());
                 }
-            case (CCNet.LevelsPack.GameType.eMeanEnergy):
+            case (CCNet.LevelsPack.GameType.SetEnergy):
                 if (CurrLevel.ValueA == CurrLevel.ValueB) {
                     return string.Format("Make the mean energy of the net equal to {0}. Current : {1:F2}", CurrLevel.ValueA, MyCCNetwork.GetMeanEnergy());
                 } else {
                     return string.Format("Make the mean energy of the net to be between {0} and {1}. Current : {2:F2}", CurrLevel.ValueA, CurrLevel.ValueB, MyCCNetwork.GetMeanEnergy());
                 }
-            case (CCNet.LevelsPack.GameType.eConstructorRandom):
+            case (CCNet.LevelsPack.GameType.OpUPOnAttractors):
                 return string.Format("You Play as a Constructor. When the moves finish, have more than one attractors in the Net. Current : {0:F2}", MyCCNetwork.GetAttractorsCount());
-            case (CCNet.LevelsPack.GameType.eDestructorRandom):
+            case (CCNet.LevelsPack.GameType.OpDOWNOnAttractors):
                 return string.Format("You Play as a Destroyer. When the moves finish, have only one attractor in the Net. Current : {0:F2}", MyCCNetwork.GetAttractorsCount());
-            case (CCNet.LevelsPack.GameType.eConstructorVsMeanEnergy):
+            case (CCNet.LevelsPack.GameType.OpUPOnEnergy):
                 return string.Format("You Play as a Constructor. When the moves finish, have a non zero mean energy. Current : {0:F2}", MyCCNetwork.GetMeanEnergy());
-            case (CCNet.LevelsPack.GameType.eDestructorVsMeanEnergy):
+            case (CCNet.LevelsPack.GameType.OpDOWNOnEnergy):
                 return string.Format("You Play as a Destroyer. When the moves finish, have a mean energy of zero. Current : {0:F2}", MyCCNetwork.GetMeanEnergy());
             default:
                 return "WTF??!!?";

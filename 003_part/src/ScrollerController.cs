@@ -68,7 +68,7 @@ public class ScrollerController : MonoBehaviour {
 		ParentTransform.offsetMin = Vector3.zero;
 	}
 
-	public void	OnClick(bool ForceClose)
+	public void	OnClick(bool SetActive)
 	{
 		if (Active == true)
 		{
@@ -80,7 +80,7 @@ public class ScrollerController : MonoBehaviour {
 				return ;
 			}
 
-			Expanded = ForceClose == true ? false : !Expanded;
+			Expanded = SetActive == true ? false : !Expanded;
 
 			if (ParentTransform.name == "StatesScroller" || ParentTransform.name == "AttractorsScroller")
 			{
@@ -141,7 +141,7 @@ public class ScrollerController : MonoBehaviour {
 		UpdateSelection(false, false, 0);
 	}
 
-	public int	UpdateSelection(bool Up, bool Down, int Individual)
+	public int	UpdateSelection(bool Up, bool Down, int Value)
 	{
 		// decide how to alter current selected digit
 		if (Up == true)
@@ -149,7 +149,7 @@ public class ScrollerController : MonoBehaviour {
 		else if (Down == true)
 			TextSelected++;
 		else
-			TextSelected = Individual;
+			TextSelected = Value;
 
 		// Clamp selected value between 0 and max acceptable value
 		if (TextSelected < 0)
