@@ -170,7 +170,7 @@ namespace CCNet
                 {
                     for(int j = 0; j < CurrentState[1].Count; j += 4)
                     {
-                        if(CurrentState[1].GetRange(j, 4) == new List<float> { -1, -1, -1, -1 })
+                        if(CurrentState[1].GetRange(j, 4).SequenceEqual(new List<float> { -1, -1, -1, -1 }))
                         {
                             ret.Add(new List<float>() { PortInd, 2, (OffSet + j)});
                         }
@@ -182,7 +182,7 @@ namespace CCNet
             {
                 for (int j = 0; j < CurrentState[1].Count; j += 4)
                 {
-                    if (CurrentState[1].GetRange(j, 4) == new List<float> { -1, -1, -1, -1 })
+                    if (CurrentState[1].GetRange(j, 4).SequenceEqual(new List<float> { -1, -1, -1, -1 }))
                     {
                         ret.Add(new List<float>() { (OffSet + j), 3});
                     }
@@ -260,10 +260,10 @@ namespace CCNet
                 }
                 else if (Action[1] == 2)
                 {
-                    // The target port is decoded without the self pair shift applied to OutNode
-                    // above, so OutRec is the raw slot within the row.
+                    // The target port is decoded like the source above, with the self pair shift.
                     int InRec = (int)Math.Floor((double)((Action[2] - OffSet) / PortRate));
                     int OutRec = (int)((Action[2] - OffSet) % PortRate / 4f);
+                    OutRec += OutRec < InRec ? 0 : 1;
                     MyCommand = new NetworkCommand(NetworkCommand.CommandTypes.RerouteEdge, EdgeID, InRec, OutRec);
                     CurrentLevel.GetEdgesParamRef()[EdgeID][0] = false;
                     CurrentLevel.GetEdgesParamRef()[EdgeID][1] = false;
@@ -275,7 +275,7 @@ namespace CCNet
                 }
                 else
                 {
-                    MyCommand = new NetworkCommand(NetworkCommand.CommandTypes.AddEdge, InNode, OutNode, 1);
+                    MyCommand = new NetworkCommand(NetworkCommand.CommandTypes.AddEdge, InNode, OutNode, -1);
                     CurrentLevel.GetEdgesParamRef().Add(new bool[] { false, false, true });
                     if (OverReducing)
                     {
