@@ -150,7 +150,7 @@ public class EdgeController : MonoBehaviour
         {
             ExistenceEditable = Value;
         }
-        if (Type == EditableType.Rerouting)
+        else if (Type == EditableType.Rerouting)
         {
             ReroutingEditable = Value;
         }
@@ -202,6 +202,9 @@ public class EdgeController : MonoBehaviour
             case EditableType.Existence:
                 return ExistenceEditable;
                 
+            case EditableType.Rerouting:
+                return ReroutingEditable;
+
             default:
                 return ExcitationEditable;
                 

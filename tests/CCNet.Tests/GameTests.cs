@@ -1,0 +1,351 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CCNet;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static CCNet.LevelsPack;
+
+// The engine stand-in keeps its objects and settings in static state.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CCNet.Tests
+{
+    // Builds the few objects of the scene that the scripts read, and starts the scripts as the
+    // engine would.
+    class GameHost : IDisposable
+    {
+        public GameObject Controller, MainCamera, InfoDitch, ButtonOk;
+        public GlobalUtilities Utilities;
+        public NetworkController Network;
+        public GameController Game;
+
+        public GameHost()
+        {
+            Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "GameTests" + Guid.NewGuid())).FullName;
+            MainCamera = new GameObject("Main Camera", typeof(Sounds));
+            InfoDitch = new GameObject("InfoDitch");
+            Transform Parent = InfoDitch.transform;
+            for (int Depth = 0; Depth < 3; Depth++)
+                Parent = Child(Parent, "Info" + Depth, Depth == 2 ? new[] { typeof(RectTransform), typeof(Text) } : new Type[0]).transform;
+            ButtonOk = new GameObject("ButtonOk");
+            Controller = new GameObject("Controller", typeof(GlobalUtilities), typeof(NetworkController), typeof(GameController));
+            Utilities = Controller.GetComponent<GlobalUtilities>();
+            Network = Controller.GetComponent<NetworkController>();
+            Game = Controller.GetComponent<GameController>();
+            Utilities.ButtonOk = ButtonOk;
+            Utilities.InfoDitch = InfoDitch;
+            Utilities.MyGameData = new GlobalUtilities.GameData();
+            Game.SkipTurnController = Button("ButtonSkip");
+            Game.AITurnController = Button("ButtonAIMove");
+            Start(Utilities);
+            Start(Game);
+        }
+
+        public static GameObject Child(Transform Parent, string Name, params Type[] Components)
+        {
+            GameObject NewChild = new GameObject(Name, Components);
+            NewChild.transform.SetParent(Parent, false);
+            return NewChild;
+        }
+
+        public ButtonController Button(string Name)
+        {
+            ButtonController NewButton = new GameObject(Name, typeof(Button), typeof(ButtonController)).GetComponent<ButtonController>();
+            NewButton.GlobalUtilitiesScript = Utilities;
+            return NewButton;
+        }
+
+        public static void Start(MonoBehaviour Script)
+        {
+            Script.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Script, null);
+        }
+
+        // Starts a level on a copy of its net, as ConstructNetwork does.
+        public LevelParams Play(CCNetwork MyNet, GameType Type, float ValueA = 0, float ValueB = 0, int Moves = -1)
+        {
+            LevelParams Level = new LevelParams(MyNet, Type == GameType.SandBox);
+            Level.MyGameType = Type;
+            Level.ValueA = ValueA;
+            Level.ValueB = ValueB;
+            Level.Moves = Moves;
+            Game.SetupLevel(Level);
+            Network.MyCCNetwork = MyNet.CloneMe();
+            return Level;
+        }
+
+        public void Dispose()
+        {
+            foreach (GameObject Root in new[] { Controller, MainCamera, InfoDitch, ButtonOk })
+                UnityEngine.Object.Destroy(Root);
+        }
+    }
+
+    public class GameTests : IDisposable
+    {
+        readonly GameHost Host = new GameHost();
+
+        public void Dispose()
+        {
+            Host.Dispose();
+        }
+
+        static string[] LevelsOf(LevelsPack MyPack)
+        {
+            return MyPack.GetSortedLevels(true, false, false, CompareType.LevelType).Select(Level => Level.MyGameType + " " + Level.MyGameState + " " + Level.NetPointer.GetNetNameCode()).ToArray();
+        }
+
+        [Fact]
+        public void FirstStartLoadsTheDefaultLevels()
+        {
+            LevelsPack Defaults = Host.Utilities.MyGameData.Levels;
+            Assert.False(Host.Utilities.MySystemInfo.GetIsSet());
+            Assert.Equal(new[] { GameType.SetAttractors, GameType.SetCycleLength, GameType.SetEnergy, GameType.OpDOWNOnEnergy, GameType.OpDOWNOnAttractors },
+                Defaults.GetSortedLevels(true, false, false, CompareType.LevelType).Select(Level => Level.MyGameType));
+            foreach (LevelParams Level in Defaults.GetSortedLevels(false, true, false, CompareType.LevelType))
+            {
+                Assert.NotEqual("", Level.Solution);
+                Host.Game.SetupLevel(Level);
+                Host.Network.MyCCNetwork = Level.NetPointer.CloneMe();
+                Assert.False(Host.Game.CheckWinCondition());
+                foreach (string Line in Level.Solution.Split('\n'))
+                    ApplySolution(Host.Network.MyCCNetwork, Line);
+                Assert.True(Host.Game.CheckWinCondition());
+            }
+            Assert.All(Defaults.GetSortedLevels(false, false, false, CompareType.LevelType), Level => Assert.True(Level.Moves > 0));
+        }
+
+        // Replays a solution line, which is the text of the network command that solves the level.
+        static void ApplySolution(CCNetwork MyNet, string Line)
+        {
+            int[] Values = new string(Line.Select(Char => char.IsDigit(Char) ? Char : ' ').ToArray()).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            NetworkCommand Command = Line.StartsWith("Setting Threshold") ? new NetworkCommand(NetworkCommand.CommandTypes.SetThreshold, Values[0], Values[1])
+                : Line.StartsWith("Setting Edge") ? new NetworkCommand(NetworkCommand.CommandTypes.SetExcitatory, Values[0], Line.EndsWith("Excitatory.") ? 1 : -1)
+                : new NetworkCommand(NetworkCommand.CommandTypes.RemoveEdge, Values[0]);
+            Assert.Equal(Line, Command.ToString());
+            Assert.True(Command.ExecuteMe(MyNet));
+        }
+
+        [Fact]
+        public void SavedGameLoadsBackItsLevelsAndVolumes()
+        {
+            GlobalUtilities.GameData MyData = Host.Utilities.MyGameData;
+            MyData.MusicLevel = 0.7f;
+            MyData.SoundLevel = 0.1f;
+            LevelParams First = MyData.Levels.GetSortedLevels(true, false, false, CompareType.LevelType)[0];
+            MyData.Levels.SetLevelState(First.GetHashCode(), GameState.Won);
+            MyData.Save(Host.Utilities);
+
+            GlobalUtilities.GameData Loaded = new GlobalUtilities.GameData();
+            Loaded.Load(Host.Utilities);
+            Assert.Equal(0.7f, Loaded.MusicLevel);
+            Assert.Equal(0.1f, Loaded.SoundLevel);
+            Assert.Equal(LevelsOf(MyData.Levels), LevelsOf(Loaded.Levels));
+            Assert.False(Host.Utilities.MySystemInfo.GetIsSet());
+        }
+
+        [Fact]
+        public void CorruptSaveFallsBackToTheDefaults()
+        {
+            File.WriteAllText(Application.persistentDataPath + "/SaveGame", "not a save game");
+            GlobalUtilities.GameData Loaded = new GlobalUtilities.GameData();
+            Loaded.Load(Host.Utilities);
+            Assert.True(Host.Utilities.MySystemInfo.GetIsSet());
+            Assert.Equal(LevelsOf(Host.Utilities.MyGameData.Levels), LevelsOf(Loaded.Levels));
+        }
+
+        [Theory]
+        [InlineData(GameType.SetAttractors, 3, 3, true)]
+        [InlineData(GameType.SetAttractors, 1, 2, false)]
+        [InlineData(GameType.SetCycleLength, 2, 2, true)]
+        [InlineData(GameType.SetCycleLength, 3, 4, false)]
+        [InlineData(GameType.SetEnergy, 0.4f, 0.6f, true)]
+        [InlineData(GameType.SetEnergy, 0, 0.4f, false)]
+        [InlineData(GameType.OpUPOnAttractors, 0, 0, true)]
+        [InlineData(GameType.OpDOWNOnAttractors, 0, 0, false)]
+        [InlineData(GameType.OpUPOnEnergy, 0, 0, true)]
+        [InlineData(GameType.OpDOWNOnEnergy, 0, 0, false)]
+        [InlineData(GameType.SandBox, 0, 0, false)]
+        public void WinCheckFollowsTheGameTypeAndRecordsTheState(GameType Type, float ValueA, float ValueB, bool Win)
+        {
+            // The loop has 3 attractors, a biggest cycle of 2 and a mean energy of 0.5.
+            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), Type, ValueA, ValueB);
+            Assert.Equal(Win, Host.Game.CheckWinCondition());
+            Assert.Equal(Win ? GameState.Won : GameState.TriedNFailed, Level.MyGameState);
+        }
+
+        [Fact]
+        public void WinAfterTheSolutionAndLossAfterAWinKeepTheirStates()
+        {
+            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3);
+            Host.Game.ShowedSolution = true;
+            Assert.True(Host.Game.CheckWinCondition());
+            Assert.Equal(GameState.WonWithSolution, Level.MyGameState);
+            Host.Network.MyCCNetwork = NetworkTests.MakeNet(2);
+            Assert.False(Host.Game.CheckWinCondition());
+            Assert.Equal(GameState.WonWithSolution, Level.MyGameState);
+        }
+
+        [Fact]
+        public void UsedUpMovesNeverWin()
+        {
+            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3, 2);
+            Assert.Equal(2, Host.Game.GetMovesLeft(false));
+            Assert.Equal(1, Host.Game.GetMovesLeft(true));
+            Assert.Equal(0, Host.Game.GetMovesLeft(true));
+            Assert.True(Host.Game.CheckWinCondition());
+            Assert.Equal(-1, Host.Game.GetMovesLeft(true));
+            Assert.Equal(-1, Host.Game.GetMovesLeft(true));
+            Level.MyGameState = GameState.NotPlayed;
+            Assert.False(Host.Game.CheckWinCondition());
+            Assert.Equal(GameState.TriedNFailed, Level.MyGameState);
+
+            Host.Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3);
+            Assert.Equal(-1, Host.Game.GetMovesLeft(true));
+            Assert.True(Host.Game.CheckWinCondition());
+        }
+
+        [Theory]
+        [InlineData(GameType.SandBox, 0, 0, "Sandbox Level. No Win Condition")]
+        [InlineData(GameType.SetAttractors, 3, 3, "Make the total cout of the attractors equal to 3. Current : 3.00")]
+        [InlineData(GameType.SetAttractors, 1, 2, "Make the total cout of the attractors to be between 1 and 2. Current : 3.00")]
+        [InlineData(GameType.SetCycleLength, 1, 1, "Make the length of the biggest cycle equal to 1. Current : 2.00")]
+        [InlineData(GameType.SetCycleLength, 1, 3, "Make the length of the biggest cycle to be between 1 and 3. Current : 2.00")]
+        [InlineData(GameType.SetEnergy, 1, 1, "Make the mean energy of the net equal to 1. Current : 0.50")]
+        [InlineData(GameType.SetEnergy, 0, 1, "Make the mean energy of the net to be between 0 and 1. Current : 0.50")]
+        [InlineData(GameType.OpUPOnAttractors, 0, 0, "You Play as a Constructor. When the moves finish, have more than one attractors in the Net. Current : 3.00")]
+        [InlineData(GameType.OpDOWNOnAttractors, 0, 0, "You Play as a Destroyer. When the moves finish, have only one attractor in the Net. Current : 3.00")]
+        [InlineData(GameType.OpUPOnEnergy, 0, 0, "You Play as a Constructor. When the moves finish, have a non zero mean energy. Current : 0.50")]
+        [InlineData(GameType.OpDOWNOnEnergy, 0, 0, "You Play as a Destroyer. When the moves finish, have a mean energy of zero. Current : 0.50")]
+        public void WinTextNamesTheTargetAndTheCurrentValue(GameType Type, float ValueA, float ValueB, string Text)
+        {
+            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), Type, ValueA, ValueB);
+            Assert.Equal(Text, Host.Network.GetWinConditionString(Level));
+        }
+
+        [Fact]
+        public void ScrollerDataListsStatesAndAttractorsInHex()
+        {
+            Host.Network.MyCCNetwork = NetworkTests.MakeLoop();
+            Assert.Equal("0\n1\n2\n3", Host.Network.GetScrollerData(true));
+            Assert.Equal("0\n1\n2", Host.Network.GetScrollerData(false));
+            Host.Network.MyCCNetwork = NetworkTests.MakeNet(5);
+            Assert.Equal(string.Join("\n", Enumerable.Range(0, 32).Select(State => State.ToString("X2"))), Host.Network.GetScrollerData(true));
+            Host.Network.MyCCNetwork = NetworkTests.MakeNet(0);
+            Assert.Equal("", Host.Network.GetScrollerData(false));
+        }
+
+        [Fact]
+        public void SandboxSaveReplacesTheLevelAndItsUnusedNet()
+        {
+            LevelsPack MyPack = Host.Utilities.MyGameData.Levels = new LevelsPack("");
+            CCNetwork Loop = NetworkTests.MakeLoop();
+            LevelParams Level = new LevelParams(Loop, true);
+            MyPack.AddNewNet(Loop);
+            MyPack.AddLevel(Level);
+            Host.Game.SetupLevel(Level);
+            Host.Game.SetNewState(GameController.GameState.PlayingSandBox);
+            Host.Network.MyCCNetwork = NetworkTests.MakeNet(2, 0, 1);
+            Host.Game.UpdateSaveLevel();
+
+            LevelParams Saved = MyPack.GetSortedLevels(false, false, true, CompareType.Nodes).Single();
+            Assert.Same(Host.Network.MyCCNetwork, Saved.NetPointer);
+            Assert.Same(Host.Network.MyCCNetwork, MyPack.GetNetworksReferences().Values.Single());
+            Assert.Equal(DateTime.Now.Date, Saved.RelativeDate.Date);
+
+            // Outside the sandbox nothing is saved.
+            Host.Game.SetupLevel(Saved);
+            Host.Game.SetNewState(GameController.GameState.PlayingSolo);
+            Host.Network.MyCCNetwork = NetworkTests.MakeLoop();
+            Host.Game.UpdateSaveLevel();
+            Assert.Same(Saved, MyPack.GetSortedLevels(true, false, false, CompareType.Nodes).Single());
+        }
+
+        [Fact]
+        public void SandboxSaveKeepsANetThatAnotherLevelUses()
+        {
+            LevelsPack MyPack = Host.Utilities.MyGameData.Levels = new LevelsPack("");
+            CCNetwork Loop = NetworkTests.MakeLoop();
+            LevelParams Level = new LevelParams(Loop, true);
+            LevelParams Solo = new LevelParams(Loop, false);
+            MyPack.AddNewNet(Loop);
+            MyPack.AddLevel(Level);
+            MyPack.AddLevel(Solo);
+            Host.Game.SetupLevel(Level);
+            Host.Game.SetNewState(GameController.GameState.PlayingSandBox);
+            Host.Network.MyCCNetwork = NetworkTests.MakeNet(2, 0, 1);
+            Host.Game.UpdateSaveLevel();
+            Assert.Equal(2, MyPack.GetNetworksReferences().Count);
+            Assert.Equal(2, MyPack.GetSortedLevels(true, false, false, CompareType.Nodes).Count);
+        }
+
+        static ScrollerController MakeScroller(string Lines)
+        {
+            GameObject Panel = new GameObject("StatesScroller", typeof(RectTransform));
+            GameObject Scroller = GameHost.Child(Panel.transform, "Scroller", typeof(RectTransform), typeof(ScrollRect), typeof(ScrollerController));
+            GameObject Content = GameHost.Child(Scroller.transform, "Content", typeof(RectTransform));
+            GameHost.Child(Content.transform, "Text", typeof(RectTransform), typeof(Text)).GetComponent<Text>().text = Lines;
+            ScrollerController MyScroller = Scroller.GetComponent<ScrollerController>();
+            GameHost.Start(MyScroller);
+            return MyScroller;
+        }
+
+        [Fact]
+        public void ScrollerSelectionStepsAndClampsToItsLines()
+        {
+            ScrollerController MyScroller = MakeScroller("0A\n0B\n0C\n10");
+            Assert.Equal(3, MyScroller.GetMax());
+            Assert.Equal(10, MyScroller.GetSelection(true));
+            Assert.Equal(1, MyScroller.UpdateSelection(false, true, 0));
+            Assert.Equal(11, MyScroller.GetSelection(true));
+            Assert.Equal(0, MyScroller.UpdateSelection(true, false, 0));
+            Assert.Equal(0, MyScroller.UpdateSelection(true, false, 0));
+            Assert.Equal(3, MyScroller.UpdateSelection(false, false, 9));
+            Assert.Equal(16, MyScroller.GetSelection(true));
+            Assert.Equal(10, MyScroller.GetSelection(false));
+            Assert.Equal(3, MyScroller.UpdateSelection(false, true, 0));
+
+            ScrollerController Empty = MakeScroller("");
+            Assert.Equal(-1, Empty.GetMax());
+            Assert.Equal(-1, Empty.GetSelection(true));
+        }
+
+        [Fact]
+        public void ButtonStatesWrapAndIgnoreAStateOutOfRange()
+        {
+            ButtonController MyButton = Host.Button("ButtonTooltip");
+            MyButton.SpritesList = Enumerable.Range(0, 3).Select(Index => new Sprite()).ToList();
+            GameHost.Child(MyButton.transform, "Gradient", typeof(Image));
+            Image Icon = GameHost.Child(MyButton.transform, "Icon", typeof(Image)).GetComponent<Image>();
+            ButtonController.ButtonStateHolder Holder = new ButtonController.ButtonStateHolder(3, 1, MyButton);
+            MyButton.MyButtonState = Holder;
+
+            Assert.Equal(2, Holder.NextState());
+            Assert.Equal(0, Holder.NextState());
+            Holder.SetState(2);
+            Assert.Equal(2, Holder.GetState());
+            Assert.Same(MyButton.SpritesList[2], Icon.sprite);
+            Holder.SetState(3);
+            Assert.Equal(2, Holder.GetState());
+            Assert.Same(MyButton.SpritesList[2], Icon.sprite);
+        }
+
+        [Fact]
+        public void EdgeEditFlagsAreSetOneByOne()
+        {
+            EdgeController Edge = new GameObject("E_0", typeof(EdgeController)).GetComponent<EdgeController>();
+            Edge.SetEditable(EdgeController.EditableType.Existence, false);
+            Edge.SetEditable(EdgeController.EditableType.Rerouting, false);
+            Assert.False(Edge.GetEditable(EdgeController.EditableType.Existence));
+            Assert.False(Edge.GetEditable(EdgeController.EditableType.Rerouting));
+            Assert.True(Edge.GetEditable(EdgeController.EditableType.Excitation));
+            Edge.SetEditable(EdgeController.EditableType.Excitation, false);
+            Edge.SetEditable(EdgeController.EditableType.Rerouting, true);
+            Assert.False(Edge.GetEditable(EdgeController.EditableType.Excitation));
+            Assert.True(Edge.GetEditable(EdgeController.EditableType.Rerouting));
+            UnityEngine.Object.Destroy(Edge.gameObject);
+        }
+    }
+}
