@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine), which no registry serves: the object model that the
 // game's scripts are written against. GameObjects form a real hierarchy of ordered children, hold
-// components, and can be found, copied and destroyed. There is no frame loop: whoever hosts the
-// scripts calls their Start and Update.
+// components, and can be found, copied and destroyed. There is no frame loop and no messages:
+// whoever hosts the scripts calls their Start, Update, OnEnable and OnDisable.
 using System;
 using System.Collections;
 using System.Collections.Generic;

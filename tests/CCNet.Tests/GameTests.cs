@@ -120,7 +120,7 @@ namespace CCNet.Tests
         // Replays a solution line, which is the text of the network command that solves the level.
         static void ApplySolution(CCNetwork MyNet, string Line)
         {
-            int[] Values = new string(Line.Select(Char => char.IsDigit(Char) ? Char : ' ').ToArray()).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+            int[] Values = new string(Line.Select(Letter => char.IsDigit(Letter) ? Letter : ' ').ToArray()).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
             NetworkCommand Command = Line.StartsWith("Setting Threshold") ? new NetworkCommand(NetworkCommand.CommandTypes.SetThreshold, Values[0], Values[1])
                 : Line.StartsWith("Setting Edge") ? new NetworkCommand(NetworkCommand.CommandTypes.SetExcitatory, Values[0], Line.EndsWith("Excitatory.") ? 1 : -1)
                 : new NetworkCommand(NetworkCommand.CommandTypes.RemoveEdge, Values[0]);
@@ -237,19 +237,27 @@ namespace CCNet.Tests
             Assert.Equal("", Host.Network.GetScrollerData(false));
         }
 
-        [Fact]
-        public void SandboxSaveReplacesTheLevelAndItsUnusedNet()
+        // Plays a sandbox level on the loop, edits its net to a single edge and saves it.
+        LevelsPack SaveEditedSandbox(bool SoloLevelOnTheLoop)
         {
             LevelsPack MyPack = Host.Utilities.MyGameData.Levels = new LevelsPack("");
             CCNetwork Loop = NetworkTests.MakeLoop();
             LevelParams Level = new LevelParams(Loop, true);
             MyPack.AddNewNet(Loop);
             MyPack.AddLevel(Level);
+            if (SoloLevelOnTheLoop)
+                MyPack.AddLevel(new LevelParams(Loop, false));
             Host.Game.SetupLevel(Level);
             Host.Game.SetNewState(GameController.GameState.PlayingSandBox);
             Host.Network.MyCCNetwork = NetworkTests.MakeNet(2, 0, 1);
             Host.Game.UpdateSaveLevel();
+            return MyPack;
+        }
 
+        [Fact]
+        public void SandboxSaveReplacesTheLevelAndItsUnusedNet()
+        {
+            LevelsPack MyPack = SaveEditedSandbox(false);
             LevelParams Saved = MyPack.GetSortedLevels(false, false, true, CompareType.Nodes).Single();
             Assert.Same(Host.Network.MyCCNetwork, Saved.NetPointer);
             Assert.Same(Host.Network.MyCCNetwork, MyPack.GetNetworksReferences().Values.Single());
@@ -266,19 +274,9 @@ namespace CCNet.Tests
         [Fact]
         public void SandboxSaveKeepsANetThatAnotherLevelUses()
         {
-            LevelsPack MyPack = Host.Utilities.MyGameData.Levels = new LevelsPack("");
-            CCNetwork Loop = NetworkTests.MakeLoop();
-            LevelParams Level = new LevelParams(Loop, true);
-            LevelParams Solo = new LevelParams(Loop, false);
-            MyPack.AddNewNet(Loop);
-            MyPack.AddLevel(Level);
-            MyPack.AddLevel(Solo);
-            Host.Game.SetupLevel(Level);
-            Host.Game.SetNewState(GameController.GameState.PlayingSandBox);
-            Host.Network.MyCCNetwork = NetworkTests.MakeNet(2, 0, 1);
-            Host.Game.UpdateSaveLevel();
+            LevelsPack MyPack = SaveEditedSandbox(true);
             Assert.Equal(2, MyPack.GetNetworksReferences().Count);
-            Assert.Equal(2, MyPack.GetSortedLevels(true, false, false, CompareType.Nodes).Count);
+            Assert.Equal(new[] { GameType.SetAttractors, GameType.SandBox }, MyPack.GetSortedLevels(true, false, false, CompareType.LevelType).Select(Level => Level.MyGameType));
         }
 
         static ScrollerController MakeScroller(string Lines)
