@@ -1,11 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CCNet;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using GameExample;
 using static CCNet.LevelsPack;
 
 // The engine stand-in keeps its objects and settings in static state.
@@ -13,83 +13,32 @@ using static CCNet.LevelsPack;
 
 namespace CCNet.Tests
 {
-    // Builds the few objects of the scene that the scripts read, and starts the scripts as the
-    // engine would.
-    class GameHost : IDisposable
+    public class GameTests : IDisposable
     {
-        public GameObject Controller, MainCamera, InfoDitch, ButtonOk;
-        public GlobalUtilities Utilities;
-        public NetworkController Network;
-        public GameController Game;
+        readonly GameHost Host;
 
-        public GameHost()
+        public GameTests()
         {
             Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "GameTests" + Guid.NewGuid())).FullName;
-            MainCamera = new GameObject("Main Camera", typeof(Sounds));
-            InfoDitch = new GameObject("InfoDitch");
-            Transform Parent = InfoDitch.transform;
-            for (int Depth = 0; Depth < 3; Depth++)
-                Parent = Child(Parent, "Info" + Depth, Depth == 2 ? new[] { typeof(RectTransform), typeof(Text) } : new Type[0]).transform;
-            ButtonOk = new GameObject("ButtonOk");
-            Controller = new GameObject("Controller", typeof(GlobalUtilities), typeof(NetworkController), typeof(GameController));
-            Utilities = Controller.GetComponent<GlobalUtilities>();
-            Network = Controller.GetComponent<NetworkController>();
-            Game = Controller.GetComponent<GameController>();
-            Utilities.ButtonOk = ButtonOk;
-            Utilities.InfoDitch = InfoDitch;
-            Utilities.MyGameData = new GlobalUtilities.GameData();
-            Game.SkipTurnController = Button("ButtonSkip");
-            Game.AITurnController = Button("ButtonAIMove");
-            Start(Utilities);
-            Start(Game);
+            Host = new GameHost();
         }
 
-        public static GameObject Child(Transform Parent, string Name, params Type[] Components)
+        public void Dispose()
         {
-            GameObject NewChild = new GameObject(Name, Components);
-            NewChild.transform.SetParent(Parent, false);
-            return NewChild;
+            foreach (GameObject Root in new[] { Host.Controller, Host.MainCamera, Host.InfoDitch, Host.ButtonOk })
+                UnityEngine.Object.Destroy(Root);
         }
 
-        public ButtonController Button(string Name)
-        {
-            ButtonController NewButton = new GameObject(Name, typeof(Button), typeof(ButtonController)).GetComponent<ButtonController>();
-            NewButton.GlobalUtilitiesScript = Utilities;
-            return NewButton;
-        }
-
-        public static void Start(MonoBehaviour Script)
-        {
-            Script.GetType().GetMethod("Start", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(Script, null);
-        }
-
-        // Starts a level on a copy of its net, as ConstructNetwork does.
-        public LevelParams Play(CCNetwork MyNet, GameType Type, float ValueA = 0, float ValueB = 0, int Moves = -1)
+        // Starts a level of the given type on the net.
+        LevelParams Play(CCNetwork MyNet, GameType Type, float ValueA = 0, float ValueB = 0, int Moves = -1)
         {
             LevelParams Level = new LevelParams(MyNet, Type == GameType.SandBox);
             Level.MyGameType = Type;
             Level.ValueA = ValueA;
             Level.ValueB = ValueB;
             Level.Moves = Moves;
-            Game.SetupLevel(Level);
-            Network.MyCCNetwork = MyNet.CloneMe();
+            Host.Play(Level);
             return Level;
-        }
-
-        public void Dispose()
-        {
-            foreach (GameObject Root in new[] { Controller, MainCamera, InfoDitch, ButtonOk })
-                UnityEngine.Object.Destroy(Root);
-        }
-    }
-
-    public class GameTests : IDisposable
-    {
-        readonly GameHost Host = new GameHost();
-
-        public void Dispose()
-        {
-            Host.Dispose();
         }
 
         static string[] LevelsOf(LevelsPack MyPack)
@@ -107,25 +56,18 @@ namespace CCNet.Tests
             foreach (LevelParams Level in Defaults.GetSortedLevels(false, true, false, CompareType.LevelType))
             {
                 Assert.NotEqual("", Level.Solution);
-                Host.Game.SetupLevel(Level);
-                Host.Network.MyCCNetwork = Level.NetPointer.CloneMe();
+                Host.Play(Level);
                 Assert.False(Host.Game.CheckWinCondition());
                 foreach (string Line in Level.Solution.Split('\n'))
-                    ApplySolution(Host.Network.MyCCNetwork, Line);
+                {
+                    // A solution line is the text of the network command that solves the level.
+                    NetworkCommand Command = GameHost.ReadCommand(Line);
+                    Assert.Equal(Line, Command.ToString());
+                    Assert.True(Command.ExecuteMe(Host.Network.MyCCNetwork));
+                }
                 Assert.True(Host.Game.CheckWinCondition());
             }
             Assert.All(Defaults.GetSortedLevels(false, false, false, CompareType.LevelType), Level => Assert.True(Level.Moves > 0));
-        }
-
-        // Replays a solution line, which is the text of the network command that solves the level.
-        static void ApplySolution(CCNetwork MyNet, string Line)
-        {
-            int[] Values = new string(Line.Select(Letter => char.IsDigit(Letter) ? Letter : ' ').ToArray()).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
-            NetworkCommand Command = Line.StartsWith("Setting Threshold") ? new NetworkCommand(NetworkCommand.CommandTypes.SetThreshold, Values[0], Values[1])
-                : Line.StartsWith("Setting Edge") ? new NetworkCommand(NetworkCommand.CommandTypes.SetExcitatory, Values[0], Line.EndsWith("Excitatory.") ? 1 : -1)
-                : new NetworkCommand(NetworkCommand.CommandTypes.RemoveEdge, Values[0]);
-            Assert.Equal(Line, Command.ToString());
-            Assert.True(Command.ExecuteMe(MyNet));
         }
 
         [Fact]
@@ -171,7 +113,7 @@ namespace CCNet.Tests
         public void WinCheckFollowsTheGameTypeAndRecordsTheState(GameType Type, float ValueA, float ValueB, bool Win)
         {
             // The loop has 3 attractors, a biggest cycle of 2 and a mean energy of 0.5.
-            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), Type, ValueA, ValueB);
+            LevelParams Level = Play(NetworkTests.MakeLoop(), Type, ValueA, ValueB);
             Assert.Equal(Win, Host.Game.CheckWinCondition());
             Assert.Equal(Win ? GameState.Won : GameState.TriedNFailed, Level.MyGameState);
         }
@@ -179,7 +121,7 @@ namespace CCNet.Tests
         [Fact]
         public void WinAfterTheSolutionAndLossAfterAWinKeepTheirStates()
         {
-            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3);
+            LevelParams Level = Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3);
             Host.Game.ShowedSolution = true;
             Assert.True(Host.Game.CheckWinCondition());
             Assert.Equal(GameState.WonWithSolution, Level.MyGameState);
@@ -191,7 +133,7 @@ namespace CCNet.Tests
         [Fact]
         public void UsedUpMovesNeverWin()
         {
-            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3, 2);
+            LevelParams Level = Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3, 2);
             Assert.Equal(2, Host.Game.GetMovesLeft(false));
             Assert.Equal(1, Host.Game.GetMovesLeft(true));
             Assert.Equal(0, Host.Game.GetMovesLeft(true));
@@ -202,7 +144,7 @@ namespace CCNet.Tests
             Assert.False(Host.Game.CheckWinCondition());
             Assert.Equal(GameState.TriedNFailed, Level.MyGameState);
 
-            Host.Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3);
+            Play(NetworkTests.MakeLoop(), GameType.SetAttractors, 3, 3);
             Assert.Equal(-1, Host.Game.GetMovesLeft(true));
             Assert.True(Host.Game.CheckWinCondition());
         }
@@ -221,7 +163,7 @@ namespace CCNet.Tests
         [InlineData(GameType.OpDOWNOnEnergy, 0, 0, "You Play as a Destroyer. When the moves finish, have a mean energy of zero. Current : 0.50")]
         public void WinTextNamesTheTargetAndTheCurrentValue(GameType Type, float ValueA, float ValueB, string Text)
         {
-            LevelParams Level = Host.Play(NetworkTests.MakeLoop(), Type, ValueA, ValueB);
+            LevelParams Level = Play(NetworkTests.MakeLoop(), Type, ValueA, ValueB);
             Assert.Equal(Text, Host.Network.GetWinConditionString(Level));
         }
 
