@@ -2,10 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using CCNet;
+using GameExample;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using GameExample;
 using static CCNet.LevelsPack;
 
 // The engine stand-in keeps its objects and settings in static state.
