@@ -66,7 +66,7 @@ namespace CCNet_NET3_5
                 this.AddNode();
 
             // Create new edges and connect them
-            while ((this.AllEdges.Count < NumEdges) && (this.AllEdges.Count < NumNodes * NumNodes - NumNodes))
+            while ((this.AllEdges.Count < NumEdges) && (this.AllEdges.Count < this.AllNodes.Count * this.AllNodes.Count - this.AllNodes.Count))
             {
                 Int32[] RandomSlot = this.FindUnconnectedNodesSlot(MyRandom);
                 this.AddEdge(RandomSlot[0], RandomSlot[1]);
@@ -347,6 +347,7 @@ namespace CCNet_NET3_5
         {
             CCNetwork HisClone = new CCNetwork();
             HisClone.MyType = this.MyType;
+            HisClone.NodeLimit = this.NodeLimit;
 
             foreach (Node HisNode in this.AllNodes)
                 HisClone.AllNodes.Add(HisNode.CloneMe());
@@ -382,7 +383,7 @@ namespace CCNet_NET3_5
                     if (MyRandom.NextDouble() > 0.5 && Mutant.GetEdgesCount() < DefaultEdges + 2)
                     {
                         Int32[] RandomSlot = Mutant.FindUnconnectedNodesSlot(MyRandom);
-                        Mutant.AddEdge(RandomSlot[0], RandomSlot[1], MyRandom.NextDouble() > 0.3f);
+                        Mutant.AddEdge(RandomSlot[0], RandomSlot[1], MyRandom.NextDouble() <= 0.3f);
                     }
                     else if (Mutant.GetEdgesCount() > DefaultEdges - 2)
                         Mutant.RemoveEdge(MyRandom.Next(Mutant.AllEdges.Count));
@@ -986,7 +987,7 @@ namespace CCNet_NET3_5
                     {
                         // The scan starts at the smallest state in the cycle. Each upward step by
                         // d adds 1/d and each non-increasing step subtracts 1. For example, the
-                        // cycle 1,3,2 scores 0.5 + 1 − 1 = 0.5.
+                        // cycle 1,3,2 scores 0.5 − 1 − 1 = −1.5.
                         Int32 startPoint = Cycle.IndexOf(Cycle.Min());
                         Int32 lastStep = Cycle[startPoint];
                         for (int j = 0; j < Cycle.Count; j++)
@@ -1000,6 +1001,7 @@ namespace CCNet_NET3_5
                                 Score += 1f / (Cycle[startPoint] - lastStep);
                             else
                                 Score -= 1;
+                            lastStep = Cycle[startPoint];
                         }
                     }
                 }
@@ -1042,8 +1044,8 @@ namespace CCNet_NET3_5
 
         public Boolean Equals(CCNetwork Other)
         {
-            // Equality is judged by the hash, so two different nets can compare as equal.
-            return (this.GetHashCode() == Other.GetHashCode());
+            // Nets with the same hash are equal only if their nodes and edges match as well.
+            return (this.GetHashCode() == Other.GetHashCode()) && this.CalcDistance(Other) == 0;
         }
 
         private int GetThreshAndTypeForHadsh()

@@ -34,7 +34,7 @@ namespace CCNet_NET3_5
         {
             Node NewNode = new Node(ID, MyType, Threshold);
             NewNode.IsExcited = IsExcited;
-            NewNode.Position = Position;
+            NewNode.Position = (float[])Position.Clone();
             NewNode.InPort = new List<int>(InPort);
             NewNode.OutPort = new List<int>(OutPort);
 

@@ -40,6 +40,9 @@ namespace CCNet_NET3_5.Tests
             Assert.True(Run(MyNet, NetworkCommand.CommandTypes.AddNode, 1));
             Assert.True(Run(MyNet, NetworkCommand.CommandTypes.RemoveNode, 8));
             Assert.False(Run(MyNet, NetworkCommand.CommandTypes.RemoveNode, 8));
+            CCNetwork Full = new CCNetwork(9, 60, new Random(0));
+            Assert.Equal(8, Full.GetNodesCount());
+            Assert.Equal(56, Full.GetEdgesCount());
 
             MyNet = MakeNet(3, 0, 1, 1, 2, 2, 0);
             Assert.False(Run(MyNet, NetworkCommand.CommandTypes.AddEdge, 0, 1));
@@ -94,6 +97,8 @@ namespace CCNet_NET3_5.Tests
                 Assert.Equal("", Failing.GetAllCyclesInString());
                 Assert.Null(Failing.GetAttractorCycle(0));
             }
+            Oversized.NodeLimit = 9;
+            Assert.Equal(1, Oversized.CloneMe().GetAttractorsCount());
         }
 
         [Fact]
@@ -102,6 +107,10 @@ namespace CCNet_NET3_5.Tests
             CCNetwork Loop = MakeLoop();
             CCNetwork Clone = Loop.CloneMe();
             Assert.True(Clone.Equals(Loop));
+            CCNetwork Raised = MakeNet(2, 1, 0);
+            Run(Raised, NetworkCommand.CommandTypes.SetThreshold, 0, 2);
+            Assert.Equal(MakeNet(2, 1, 0).GetHashCode(), Raised.GetHashCode());
+            Assert.False(Raised.Equals(MakeNet(2, 1, 0)));
             Run(Clone, NetworkCommand.CommandTypes.SetThreshold, 0, 2);
             Run(Clone, NetworkCommand.CommandTypes.SetExcitatory, 0, -1);
             Assert.Equal(1, Loop.GetNodeThreshold(0));
@@ -115,6 +124,7 @@ namespace CCNet_NET3_5.Tests
             Assert.True(new CCNetwork.CompareBigCycle().Compare(Loop, AlwaysOn) < 0);
             Assert.True(new CCNetwork.CompareEnergy().Compare(Loop, AlwaysOn) > 0);
             Assert.True(new CCNetwork.CompareCounter().Compare(Loop, MakeNet(3, 0, 2, 2, 0)) < 0);
+            Assert.True(new CCNetwork.CompareCounter().Compare(MakeNet(3, 0, 1, 1, 2, 2, 0), MakeNet(3)) > 0);
             Assert.True(Loop.CompareTo(AlwaysOn) < 0);
         }
 
