@@ -102,9 +102,9 @@ namespace CCNet
             }
 
             /// <summary>
-            /// Scores each cycle from its lowest state onward. A member above the minimum adds
-            /// 1/(difference), using integer division, so only a difference of 1 adds anything. The
-            /// wrap back to the minimum subtracts 1. Example: the cycle 3,4,9 gives 1 + 0 − 1 = 0.
+            /// Scores each cycle from its lowest state onward. A step up adds 1/(step), using integer
+            /// division, so only a step of 1 adds anything. A step down, such as the wrap back to the
+            /// minimum, subtracts 1. Example: the cycle 3,4,9 gives 1 + 0 − 1 = 0.
             /// </summary>
             private float GetScore(CCNetwork CurrNet)
             {
@@ -114,7 +114,7 @@ namespace CCNet
                     if (CurrCycle.Count > 1)
                     {
                         int CycleStart = CurrCycle.IndexOf(CurrCycle.Min());
-                        int LowestState = CurrCycle[CycleStart];
+                        int LastState = CurrCycle[CycleStart];
 
                         for (int CurrMember = 0; CurrMember < CurrCycle.Count; CurrMember++)
                         {
@@ -124,14 +124,15 @@ namespace CCNet
                                 CycleStart = 0;
                             }
 
-                            if (LowestState < CurrCycle[CycleStart])
+                            if (LastState < CurrCycle[CycleStart])
                             {
-                                Score += 1 / (CurrCycle[CycleStart] - LowestState);
+                                Score += 1 / (CurrCycle[CycleStart] - LastState);
                             }
                             else
                             {
                                 Score -= 1;
                             }
+                            LastState = CurrCycle[CycleStart];
                         }
                     }
                 }
@@ -224,7 +225,7 @@ namespace CCNet
             }
             // The second bound stops once every ordered pair of distinct nodes is connected.
             // Otherwise FindUnconnectedNodesSlot would return -1 indices.
-            while (AllEdges.Count < NumEdges && AllEdges.Count < (NumNodes * NumNodes - NumNodes) )
+            while (AllEdges.Count < NumEdges && AllEdges.Count < (AllNodes.Count * AllNodes.Count - AllNodes.Count) )
             {
                 int[] ConnectedNodes = FindUnconnectedNodesSlot(MyRandom);
                 AddEdge(ConnectedNodes[0], ConnectedNodes[1]);
@@ -514,6 +515,7 @@ namespace CCNet
             // copied and are recomputed on demand.
             CCNetwork NewNet = new CCNetwork();
             NewNet.MyType = MyType;
+            NewNet.NodeLimit = NodeLimit;
             foreach (Node CurrNode in AllNodes)
             {
                 NewNet.AllNodes.Add(CurrNode.CloneMe());
@@ -547,7 +549,7 @@ namespace CCNet
                 else if (MyRandom.NextDouble() > 0.5 && MutatedNet.GetEdgesCount() < (DefaultEdges + 2))
                 {
                     int[] ConnectedNodes = MutatedNet.FindUnconnectedNodesSlot(MyRandom);
-                    MutatedNet.AddEdge(ConnectedNodes[0], ConnectedNodes[1], (MyRandom.NextDouble() > 0.3f));
+                    MutatedNet.AddEdge(ConnectedNodes[0], ConnectedNodes[1], (MyRandom.NextDouble() <= 0.3f));
                 }
                 else if (MutatedNet.GetEdgesCount() > (DefaultEdges - 2))
                 {
@@ -1076,12 +1078,12 @@ namespace CCNet
         }
 
         /// <summary>
-        /// Equality is equality of hash values, so two different nets with the same hash are
-        /// treated as equal. This also triggers attractor analysis.
+        /// Nets with the same hash are equal only if their nodes and edges match as well. This also
+        /// triggers attractor analysis.
         /// </summary>
         public bool Equals(CCNetwork Other)
         {
-            return this.GetHashCode() == Other.GetHashCode();
+            return this.GetHashCode() == Other.GetHashCode() && CalcDistance(Other) == 0;
         }
 
         private int GetThreshAndTypeForHadsh()
@@ -1120,7 +1122,7 @@ namespace CCNet
             {
                 for (int CurrState = 0; CurrState < AllCycles[CurrAttract].Count; CurrState++)
                 {
-                    AllCyclesHash = (AllCyclesHash * 33 * CurrAttract) ^ (CurrState * 11);
+                    AllCyclesHash = (AllCyclesHash * 33 * CurrAttract) ^ (AllCycles[CurrAttract][CurrState] * 11);
                 }
             }
 

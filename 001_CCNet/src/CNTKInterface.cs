@@ -277,16 +277,19 @@ namespace CCNet
                 {
                     MyCommand = new NetworkCommand(NetworkCommand.CommandTypes.AddEdge, InNode, OutNode, -1);
                     CurrentLevel.GetEdgesParamRef().Add(new bool[] { false, false, true });
+                    // The new edge takes the next ID.
+                    EdgeID = CurrentLevel.NetPointer.GetEdgesCount();
                     if (OverReducing)
                     {
                         CurrentLevel.GetNodesParamRef()[InNode] = new bool[2];
                         CurrentLevel.GetNodesParamRef()[OutNode] = new bool[2];
                     }
                 }
-                if (OverReducing)
+                if (OverReducing && Action[1] != 1)
                 {
                     // With OverReducing every flag on the touched edge is cleared, and the touched
-                    // nodes above lose their flags, so none of them is offered again.
+                    // nodes above lose their flags, so none of them is offered again. A removed
+                    // edge has no flags left to clear.
                     CurrentLevel.GetEdgesParamRef()[EdgeID] = new bool[3] ;
                 }
             }
@@ -360,8 +363,8 @@ namespace CCNet
             {
                 if (Action[1] == 0)
                 {
-                    CurrentState[1][(int)Action[0] - OffSet + 2] = Action[2] == 1 ? -1 : 1;
-                    CurrentState[1][(int)Action[0] - OffSet + 3] = Action[2] == 1 ? 1 : -1;
+                    CurrentState[1][(int)Action[0] - OffSet + 2] = Action[2] == 1 ? 1 : -1;
+                    CurrentState[1][(int)Action[0] - OffSet + 3] = Action[2] == 1 ? -1 : 1;
                 }
                 else if (Action[1] == 1)
                 {
@@ -508,8 +511,8 @@ namespace CCNet
 
                 // Reward is the change since the recorded value plus the gap to the best future
                 // net divided by its distance. For example, from 2 to 3 with the best at 5 and 2
-                // steps away: 1 + (5-3)/2 = 2. A distance of 0 divides by zero.
-                float ThisFurureValue = ThisNetsValue - RecordedValue + (BestFutureStateValue - ThisNetsValue) / OutFutureNetList[0][1];
+                // steps away: 1 + (5-3)/2 = 2. A distance of 0 counts as 1; that net is this one.
+                float ThisFurureValue = ThisNetsValue - RecordedValue + (BestFutureStateValue - ThisNetsValue) / Math.Max(1, OutFutureNetList[0][1]);
 
                 ret.Add(ThisFurureValue);
                 ret.AddRange(new List<float> { RecordedValue, ThisNetsValue });
@@ -551,13 +554,15 @@ namespace CCNet
                         {
                             // Nets are keyed by hash code, so two states with the same hash count
                             // as one.
-                            AllFutureNets.Add(CurrentLevel.NetPointer.GetHashCode(), CurrentLevel.NetPointer);
+                            AllFutureNets.Add(CurrentLevel.NetPointer.GetHashCode(), CurrentLevel.NetPointer.CloneMe());
                             MinStepsToAdd += 1;
                         }
                     }
 
                 }
             }
+            // The walks used CurrentLevel, so LoadNextNet starts again at the first net.
+            CurrentLevel = null;
         }
         
     }

@@ -444,6 +444,9 @@ namespace CCNet
                     highest = OUT[0][0];
                     highest_index = i;
                 }
+                NodeIN.Dispose();
+                EdgeIN.Dispose();
+                Outputs[ModelFunctionOut].Dispose();
                 Inputs.Remove(InputNode);
                 Inputs.Remove(InputEdge);
                 Outputs.Remove(ModelFunctionOut);

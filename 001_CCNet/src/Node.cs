@@ -27,7 +27,7 @@ namespace CCNet
         }
         public Node CloneMe()
         {
-            return new Node(ID, MyType, Threshold) { IsExcited = this.IsExcited, Position = this.Position, InPort = new List<int>(this.InPort), OutPort = new List<int>(this.OutPort) };
+            return new Node(ID, MyType, Threshold) { IsExcited = this.IsExcited, Position = (float[])this.Position.Clone(), InPort = new List<int>(this.InPort), OutPort = new List<int>(this.OutPort) };
         }
         public void AddIn(Edge NewEdge)
         {

@@ -39,7 +39,7 @@ namespace CNTK
         }
     }
 
-    public class Value
+    public class Value : IDisposable
     {
         internal List<float> Data;
 
@@ -59,6 +59,12 @@ namespace CNTK
         internal static Value FromSum(float iSum)
         {
             return new Value(new List<float> { iSum });
+        }
+
+        // The stand-in holds no native memory; a disposed value drops its data.
+        public void Dispose()
+        {
+            Data = null;
         }
 
         public void CopyVariableValueTo(Variable iVariable, List<List<float>> iSequences)

@@ -14,18 +14,20 @@ namespace CCNet.Tests
         static readonly CCNetwork Ring = NetworkTests.MakeNet(3, 0, 1, 1, 2, 2, 0);
 
         // Saves the pack in the folder that the interface reads, as the README's example does.
-        static CNTKInterface MakeInterface(bool OnEnergy = false)
+        static CNTKInterface MakeInterface(bool OnEnergy = false, params CCNetwork[] Nets)
         {
             string NetsPath = Path.GetFullPath(@"D:/VisualWork/Projects/CogniChessTest/OutNets/");
             Directory.CreateDirectory(NetsPath);
             LevelsPack MyPack = new LevelsPack(NetsPath);
-            foreach (CCNetwork MyNet in new[] { Chain, Ring })
+            if (Nets.Length == 0)
+                Nets = new[] { Chain, Ring };
+            foreach (CCNetwork MyNet in Nets)
             {
                 MyPack.AddNewNet(MyNet.CloneMe());
                 MyPack.AddLevel(new LevelsPack.LevelParams(MyNet.CloneMe(), false));
             }
             MyPack.SaveMe(NetsPath, true);
-            return new CNTKInterface(3, OnEnergy, 0);
+            return new CNTKInterface(Nets[0].GetNodesCount(), OnEnergy, 0);
         }
 
         static CNTKInterface OnChain()
@@ -55,6 +57,8 @@ namespace CCNet.Tests
         {
             CNTKInterface MyInterface = MakeInterface();
             string First = MyInterface.GetTrueScore();
+            // The chain, first in the pack, is loaded first.
+            Assert.Equal("1", First);
             MyInterface.LoadNextNet();
             Assert.NotEqual(First, MyInterface.GetTrueScore());
             MyInterface.LoadNextNet();
@@ -109,6 +113,27 @@ namespace CCNet.Tests
         }
 
         [Fact]
+        public void OverReducingClearsOnlyTheTouchedEdges()
+        {
+            CNTKInterface MyInterface = OnChain();
+            MyInterface.TakeAction(new List<float> { 21, 1 }, true);
+            // The edge 1->2 moves down to ID 0 and keeps its actions.
+            Assert.Contains(new List<float> { 33, 1 }, MyInterface.GetAllPossibleActions(false, true));
+            MyInterface.TakeAction(new List<float> { 25, 3 }, true);
+            Assert.DoesNotContain(MyInterface.GetAllPossibleActions(false, true), Action => Action[0] == 25);
+        }
+
+        [Fact]
+        public void RewardStaysFiniteWhenTheBestNetIsThisOne()
+        {
+            // One-node nets all hash alike, so the future pool holds one net, with one of the
+            // thresholds tried here.
+            CNTKInterface MyInterface = MakeInterface(true, NetworkTests.MakeNet(1));
+            for (int Threshold = 1; Threshold <= 7; Threshold++)
+                Assert.False(float.IsNaN(MyInterface.TakeAction(new List<float> { 0, Threshold }, false)[2][0]));
+        }
+
+        [Fact]
         public void RefusedCommandThrows()
         {
             CNTKInterface MyInterface = OnChain();
@@ -124,7 +149,7 @@ namespace CCNet.Tests
             List<List<float>> Rerouted = MyInterface.Action2Inputs(new List<float> { 21, 2, 25 });
             Assert.Equal(new float[] { 0, -1, 1, 0, -1, 0, 1, 0 }, Rerouted[1].GetRange(0, 8));
             Assert.Equal(new float[] { -1, 0, 1, 0 }, MyInterface.Action2Inputs(new List<float> { 29, 3 })[1].GetRange(8, 4));
-            Assert.Equal(new float[] { 0, 0, -1, 1 }, MyInterface.Action2Inputs(new List<float> { 21, 0, 1 })[1].GetRange(0, 4));
+            Assert.Equal(new float[] { 0, 0, -1, 1 }, MyInterface.Action2Inputs(new List<float> { 21, 0, 0 })[1].GetRange(0, 4));
             Assert.Equal(new float[] { 0, -1, 1, 0 }, MyInterface.Action2Inputs(new List<float> { 21, 1 })[1].GetRange(0, 4));
             Assert.Equal(-1, MyInterface.Action2Inputs(new List<float> { 7, 2 })[0][8]);
             Assert.Equal(Before, MyInterface.Action2Inputs(new List<float> { -1 }));

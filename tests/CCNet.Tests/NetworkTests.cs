@@ -43,6 +43,11 @@ namespace CCNet.Tests
             Assert.Equal(8, MyNet.GetNodesCount());
             Assert.True(Run(MyNet, NetworkCommand.CommandTypes.AddNode, 1));
             Assert.Equal(9, MyNet.GetNodesCount());
+
+            // A random net asked for more than it can hold stops at 8 nodes, all pairs connected.
+            CCNetwork Full = new CCNetwork(9, 60, new Random(0));
+            Assert.Equal(8, Full.GetNodesCount());
+            Assert.Equal(56, Full.GetEdgesCount());
         }
 
         [Fact]
@@ -183,6 +188,10 @@ namespace CCNet.Tests
                 Assert.Empty(MyNet.GetAllCyclesInList());
                 Assert.Null(MyNet.GetAttractorCycle(0));
             }
+
+            // A raised limit admits the net and stays with its copies.
+            Oversized.NodeLimit = 9;
+            Assert.Equal(1, Oversized.CloneMe().GetAttractorsCount());
         }
 
         [Fact]
@@ -196,6 +205,11 @@ namespace CCNet.Tests
             Run(Clone, NetworkCommand.CommandTypes.SetThreshold, 0, 2);
             Assert.Equal(1, MyNet.GetNodeThreshold(0));
             Assert.False(Clone.Equals(MyNet));
+            // With only 1->0, node 0's threshold leaves the hash as it is, but not the net.
+            CCNetwork Raised = MakeNet(2, 1, 0);
+            Run(Raised, NetworkCommand.CommandTypes.SetThreshold, 0, 2);
+            Assert.Equal(MakeNet(2, 1, 0).GetHashCode(), Raised.GetHashCode());
+            Assert.False(Raised.Equals(MakeNet(2, 1, 0)));
 
             CCNetwork Mutant = MyNet.MutateMe(new Random(3), MyNet.GetEdgesCount(), 1f);
             Assert.Equal(0, MyNet.CalcDistance(MakeNet(4, 0, 1, 1, 2, 2, 3, 3, 0, 0, 2)));
@@ -235,6 +249,8 @@ namespace CCNet.Tests
             CCNetwork Skipping = MakeNet(3, 0, 2, 2, 0);
             Assert.True(new CCNetwork.CompareCounter().Compare(Loop, Skipping) < 0);
             Assert.True(new CCNetwork.CompareCounter().Compare(Skipping, Loop) > 0);
+            // The ring's cycle 3,6,5 steps down twice, so the ring scores below the cycle 1,4.
+            Assert.True(new CCNetwork.CompareCounter().Compare(MakeNet(3, 0, 1, 1, 2, 2, 0), Skipping) > 0);
         }
 
         [Fact]
