@@ -260,7 +260,8 @@ public class GameController : MonoBehaviour {
 	List<List<float>> GetAllPossibleActions(){
 		List<List<float>> AllActions = new List<List<float>>();
 
-		List<List<float>> CurrInputs = CurrLevel.NetState2CNTKInputs (false);
+		// The inputs describe the net in play, which is a copy of the level's net.
+		List<List<float>> CurrInputs = new CCNet.LevelsPack.LevelParams (NetworkControllerScript.MyCCNetwork, false).NetState2CNTKInputs (false);
 
 		int NodesIns = 7 * NetworkControllerScript.GetNodesCount();
 
@@ -325,7 +326,7 @@ public class GameController : MonoBehaviour {
 
 	List<List<float>> Action2Inputs(List<float> Action){
 		
-		List<List<float>> NewInputMatrixFormated = CurrLevel.NetState2CNTKInputs (false);
+		List<List<float>> NewInputMatrixFormated = new CCNet.LevelsPack.LevelParams (NetworkControllerScript.MyCCNetwork, false).NetState2CNTKInputs (false);
 		int NodesIns = NetworkControllerScript.MyCCNetwork.GetNodesCount() * 7;
 
 		// Builds the inputs the network would have after the action, leaving the real net
@@ -333,8 +334,8 @@ public class GameController : MonoBehaviour {
 		if (Action [0] >= NodesIns) { // it's an edge to be edited
 
 			if (Action[1] == 0) {
-				NewInputMatrixFormated [1][(int)Action [0] - NodesIns + 2] = Action[2] == 1 ? -1 : 1;
-				NewInputMatrixFormated [1][(int)Action [0] - NodesIns + 3] = Action[2] == 1 ? 1 : -1;
+				NewInputMatrixFormated [1][(int)Action [0] - NodesIns + 2] = Action[2] == 1 ? 1 : -1;
+				NewInputMatrixFormated [1][(int)Action [0] - NodesIns + 3] = Action[2] == 1 ? -1 : 1;
 			} else if(Action[1] == 1){
 				NewInputMatrixFormated [1][(int)Action[0] - NodesIns + 1] = -1;
 			} else if(Action[1] == 2){
@@ -452,6 +453,9 @@ public class GameController : MonoBehaviour {
 				IndexFound = i;
 			}
 
+			NodesBV.Dispose ();
+			EdgesBV.Dispose ();
+			OutDict.Dispose ();
 			InArgsMap.Remove (NodesVar);
 			InArgsMap.Remove (EdgesVar);
 			

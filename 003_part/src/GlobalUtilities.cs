@@ -430,7 +430,7 @@ public class GlobalUtilities : MonoBehaviour
         {
             return ColorCode.Black;
         }
-        else if (MyColor == new Color(0 / 255.0f, 0 / 255.0f, 0 / 255.0f))
+        else if (MyColor == new Color(0 / 255.0f, 0 / 255.0f, 0 / 255.0f, 0))
         {
             return ColorCode.Transparent;
         }

@@ -1442,7 +1442,7 @@ public class GuiMainCtrl : MonoBehaviour
         {
             ThisVtr.GetChild(0).GetComponent<Text>().text = "<color=#FF0000FF>" + Index.ToString() + "/" + GameControllerScript.CurrLevel.MaxNodes + "</color>";
         }
-        else if (NetworkControllerScript.MyCCNetwork.GetNodesCount() == GameControllerScript.CurrLevel.MaxNodes)
+        else if (NetworkControllerScript.MyCCNetwork.GetNodesCount() == 8)
         {
             ThisVtr.GetChild(0).GetComponent<Text>().text = "<color=#FF0000FF>" + Index.ToString() + "/8</color>";
         }

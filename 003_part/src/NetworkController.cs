@@ -346,6 +346,12 @@ public class NetworkController : MonoBehaviour {
         Vector3 InNodePos = NodeParent.transform.GetChild(NewInNode).GetComponent<NodeController>().Position;
         Vector3 OutNodePos = NodeParent.transform.GetChild(NewOutNode).GetComponent<NodeController>().Position;
         AllEdgeObjects[EdgeID].GetComponent<EdgeController>().SetPositionNDirection(InNodePos, OutNodePos - InNodePos);
+        // The old reverse partner and the edge itself draw alone until a new partner is found.
+        int OldPartner = MyCCNetwork.GetEdgeID(MyCCNetwork.GetEdgeOutConnection(EdgeID), MyCCNetwork.GetEdgeInConnection(EdgeID));
+        if (OldPartner != -1) {
+            AllEdgeObjects[OldPartner].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.True;
+        }
+        AllEdgeObjects[EdgeID].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.True;
         int Questionable = MyCCNetwork.GetEdgeID(NewOutNode, NewInNode);
         if (Questionable != -1) {
             AllEdgeObjects[EdgeID].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OneWay;
@@ -713,15 +719,16 @@ public class NetworkController : MonoBehaviour {
                     for (int cnt2 = 0; cnt2 < MyLastCycle.Count; cnt2++) {
                         // Wraps the scan so a rotated copy still matches. For example, [2,0,1]
                         // matches an earlier [0,1,2] when started at node 2.
-                        if (NewIndx == MyLastCycle.Count) {
+                        if (NewIndx == Cycles[cnt].Count) {
                             NewIndx = 0;
                         }
                         if (Cycles[cnt][NewIndx] != MyLastCycle[cnt2]) {
-                            NewIndx++;
+                            break;
                         } else if (cnt2 == (MyLastCycle.Count - 1)) {
                             ToReturn = true;
                             break;
                         }
+                        NewIndx++;
                     }
                 }
             }

@@ -64,6 +64,8 @@ public class PlaneMeshController : MonoBehaviour {
 
 		// We set the origin vertice and assign the mesh
 		vertices[LocalVerticePositions.Length] = AVGPos;
+		// The old triangles may index past a smaller outline, so the mesh is emptied first
+		MeshF.mesh.Clear();
 		MeshF.mesh.vertices = vertices;
 
 		// We create the index refering to these vertices

@@ -82,6 +82,12 @@ namespace UnityEngine
     {
         public Vector3[] vertices;
         public int[] triangles;
+
+        public void Clear()
+        {
+            vertices = new Vector3[0];
+            triangles = new int[0];
+        }
     }
 
     public class MeshFilter : Component
