@@ -1,7 +1,7 @@
 // Stand-in for the CNTK toolkit, which no registry serves, with only the members that the level
-// pack (001) and the game (003) call. Its model is the plainest linear one: a model file holds one
-// line per input, the input's name followed by one weight per input value, and the one output is
-// the weighted sum of all inputs.
+// pack (CCNet) and the game (Assembly-CSharp) call. Its model is the plainest linear one: a model
+// file holds one line per input, the input's name followed by one weight per input value, and the
+// one output is the weighted sum of all inputs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
