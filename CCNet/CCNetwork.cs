@@ -767,7 +767,7 @@ namespace CCNet
         /// </summary>
         public int GetNetState()
         {
-            int CurrState = 0 << 0;
+            int CurrState = 0;
             for (int CurrNode = 0; CurrNode < AllNodes.Count; CurrNode++)
             {
                 CurrState |= (AllNodes[CurrNode].IsExcited ? 1 : 0) << CurrNode;

@@ -61,7 +61,7 @@ namespace CCNet
                 FindAllFutureNets();
                 LoadNextNet();
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 throw new System.Exception("Path : " + NetsPath);
             }
@@ -88,11 +88,11 @@ namespace CCNet
         public List<int> Test_GetNetsIDs()
         {
             List<int> ret = new List<int>();
-            foreach(var a in AllNets)
+            foreach(var Net in AllNets)
             {
-                if(a.Value.GetNodesCount() == NodesCount)
+                if(Net.Value.GetNodesCount() == NodesCount)
                 {
-                    ret.Add(a.Key);
+                    ret.Add(Net.Key);
                 }
             }
             TestNetsList = ret;
@@ -230,7 +230,7 @@ namespace CCNet
                 // Inverse of the port index formula used when listing actions. With 8 nodes
                 // PortRate is 28, so index 128 gives InNode (128-56)/28 = 2 and OutNode (72 %
                 // 28)/4 = 4, shifted to 5 because 4 is not below 2.
-                int InNode = (int)Math.Floor((double)((Action[0] - OffSet) / PortRate));
+                int InNode = (int)Math.Floor((Action[0] - OffSet) / PortRate);
                 int OutNode = (int)((Action[0] - OffSet) % PortRate / 4f);
                 // Undoes the skipped self pair, so OutNode is never equal to InNode.
                 OutNode += OutNode < InNode ? 0 : 1;
@@ -261,7 +261,7 @@ namespace CCNet
                 else if (Action[1] == 2)
                 {
                     // The target port is decoded like the source above, with the self pair shift.
-                    int InRec = (int)Math.Floor((double)((Action[2] - OffSet) / PortRate));
+                    int InRec = (int)Math.Floor((Action[2] - OffSet) / PortRate);
                     int OutRec = (int)((Action[2] - OffSet) % PortRate / 4f);
                     OutRec += OutRec < InRec ? 0 : 1;
                     MyCommand = new NetworkCommand(NetworkCommand.CommandTypes.RerouteEdge, EdgeID, InRec, OutRec);
@@ -413,13 +413,13 @@ namespace CCNet
             // An empty net is the fallback when the entry at the index is skipped for having
             // another node count.
             CCNetwork MinNet = new CCNetwork(0, 0, MyRandom, CCNetwork.NetType.FirstKind);
-            foreach (var a in AllNets)
+            foreach (var Net in AllNets)
             {
                 if (NetTrainingOnIndex == Cntr)
                 {
-                    if (IsGeneric || NodesCount == a.Value.GetNodesCount())
+                    if (IsGeneric || NodesCount == Net.Value.GetNodesCount())
                     {
-                        MinNet = a.Value.CloneMe();
+                        MinNet = Net.Value.CloneMe();
                         break;
                     }
                 }
@@ -446,8 +446,7 @@ namespace CCNet
 
         public void Test_NextInSeries(int CrossCheckHash)
         {
-            CCNetwork MinNet = new CCNetwork(0, 0, MyRandom, CCNetwork.NetType.FirstKind);
-            MinNet = AllNets[CrossCheckHash].CloneMe();
+            CCNetwork MinNet = AllNets[CrossCheckHash].CloneMe();
 
             CurrentLevel = new LevelsPack.LevelParams(MinNet, false);
             CurrentLevel.MaxEdges += 2;

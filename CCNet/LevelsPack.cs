@@ -104,22 +104,22 @@ namespace CCNet
             //	Returns a copy of our nodes params
             public List<bool[]> GetNodesParamCopy()
             {
-                List<bool[]> Junk = new List<bool[]>();
+                List<bool[]> Copy = new List<bool[]>();
                 for (int i = 0; i < NodesParams.Count; i++)
                 {
-                    Junk.Add(NodesParams[i].ToArray());
+                    Copy.Add(NodesParams[i].ToArray());
                 }
-                return Junk;
+                return Copy;
             }
             //	Returns a copy of our Edges params
             public List<bool[]> GetEdgesParamCopy()
             {
-                List<bool[]> Junk = new List<bool[]>();
+                List<bool[]> Copy = new List<bool[]>();
                 for (int i = 0; i < EdgesParams.Count; i++)
                 {
-                    Junk.Add(EdgesParams[i].ToArray());
+                    Copy.Add(EdgesParams[i].ToArray());
                 }
-                return Junk;
+                return Copy;
             }
             //	Returns a reference to our nodes params
             public List<bool[]> GetNodesParamRef()
@@ -136,7 +136,7 @@ namespace CCNet
             //	EDGE: 4 digit representation, last two are excitatory/inhibitory, all -1 for a missing edge.
             public List<List<float>> NetState2CNTKInputs(bool IsGeneric)
             {
-                List<List<float>> Junk = new List<List<float>>();
+                List<List<float>> Inputs = new List<List<float>>();
 
                 List<float> NodesEncoding = new List<float>();
                 List<float> EdgesEncoding = new List<float>();
@@ -182,9 +182,9 @@ namespace CCNet
                         }
                     }
                 }
-                Junk.Add(NodesEncoding);
-                Junk.Add(EdgesEncoding);
-                return Junk;
+                Inputs.Add(NodesEncoding);
+                Inputs.Add(EdgesEncoding);
+                return Inputs;
             }
             public bool Equals(LevelParams Other)
             {
@@ -365,12 +365,12 @@ namespace CCNet
         }
         public void ResetOldSeenSolutions()
         {
-            foreach (KeyValuePair<int, LevelParams> a in Levels)
+            foreach (KeyValuePair<int, LevelParams> Level in Levels)
             {
-                if (a.Value.MyGameState == GameState.WonWithSolution)
+                if (Level.Value.MyGameState == GameState.WonWithSolution)
                 {
-                    if ((DateTime.Now - a.Value.RelativeDate).TotalDays > 30)
-                        a.Value.MyGameState = GameState.TriedNFailed;
+                    if ((DateTime.Now - Level.Value.RelativeDate).TotalDays > 30)
+                        Level.Value.MyGameState = GameState.TriedNFailed;
                 }
             }
         }
@@ -624,14 +624,14 @@ namespace CCNet
         {
             Dictionary<int, LevelParams> NewLevels = new Dictionary<int, LevelParams>();
             Dictionary<int, CCNetwork> NewNetworks = new Dictionary<int, CCNetwork>();
-            foreach (KeyValuePair<int, LevelParams> aa in Levels)
+            foreach (KeyValuePair<int, LevelParams> Level in Levels)
             {
-                aa.Value.NetHashID = aa.Value.NetPointer.GetHashCode();
-                NewLevels.Add(aa.Value.GetHashCode(), aa.Value);
+                Level.Value.NetHashID = Level.Value.NetPointer.GetHashCode();
+                NewLevels.Add(Level.Value.GetHashCode(), Level.Value);
             }
-            foreach (KeyValuePair<int, CCNetwork> aa in Networks)
+            foreach (KeyValuePair<int, CCNetwork> Net in Networks)
             {
-                NewNetworks.Add(aa.Value.GetHashCode(), aa.Value);
+                NewNetworks.Add(Net.Value.GetHashCode(), Net.Value);
             }
             Levels = NewLevels;
             Networks = NewNetworks;
