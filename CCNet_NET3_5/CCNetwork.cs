@@ -153,9 +153,9 @@ namespace CCNet_NET3_5
         {
             // Edge equality compares only the endpoints, so the ID and type given here do not
             // matter for the lookup.
-            Edge A = new Edge(-1, iIn, iOut, NetType.FirstKind);
-            if (this.AllEdges.Contains(A))
-                return this.AllEdges.IndexOf(A);
+            Edge TempEdge = new Edge(-1, iIn, iOut, NetType.FirstKind);
+            if (this.AllEdges.Contains(TempEdge))
+                return this.AllEdges.IndexOf(TempEdge);
             else
                 return -1;
         }
@@ -310,8 +310,7 @@ namespace CCNet_NET3_5
         {
             if (this.CheckAttractorsExistence())
             {
-                Single[] Tad = this.GetCycleTrace(AttractorID);
-                return Tad.Average();
+                return this.GetCycleTrace(AttractorID).Average();
             }
             else
                 return -1f;
@@ -363,8 +362,8 @@ namespace CCNet_NET3_5
             CCNetwork Mutant = this.CloneMe();
             // At least one mutation is made whenever edges or nodes exist. For example, 5 edges at
             // 0.3 gives ceil(1.5) = 2.
-            Int32 MutatedEdgesNum = (Int32)Math.Ceiling((Double)(this.AllEdges.Count * MutationRate));
-            Int32 MutatedNodesNum = (Int32)Math.Ceiling((Double)(this.AllNodes.Count * MutationRate));
+            Int32 MutatedEdgesNum = (Int32)Math.Ceiling(this.AllEdges.Count * MutationRate);
+            Int32 MutatedNodesNum = (Int32)Math.Ceiling(this.AllNodes.Count * MutationRate);
 
             for (int i = 0; i < MutatedEdgesNum; i++)
             {
@@ -718,13 +717,13 @@ namespace CCNet_NET3_5
             for (int i = 0; i < this.AllStates.Length; i++)
                 this.AllStates[i].Reset();
 
-            for (int AttractorID = 0; AttractorID < this.AllStates.Length; AttractorID++)
+            for (int StartState = 0; StartState < this.AllStates.Length; StartState++)
             {
-                if (this.AllStates[AttractorID].AttractorID == -1)
+                if (this.AllStates[StartState].AttractorID == -1)
                 {
                     Attractor CurrentAttractor = new Attractor(this.AllAttractors.Count);
-                    this.SetNetToState(AttractorID);
-                    Int32 CurrentState = AttractorID;
+                    this.SetNetToState(StartState);
+                    Int32 CurrentState = StartState;
                     Int32? PreviousState = null;
                     // The walk follows unvisited states, tagging each with this attractor's ID,
                     // until it reaches a state that is already tagged by this walk or by an
@@ -902,8 +901,8 @@ namespace CCNet_NET3_5
                 {
                     Int32 LeftBigCycle = Left.GetBiggestCycle();
                     Int32 RightBigCycle = Right.GetBiggestCycle();
-                    Single LeftAttractors = Left.GetMeanEnergy();
-                    Single RightAttractors = Right.GetMeanEnergy();
+                    Single LeftEnergy = Left.GetMeanEnergy();
+                    Single RightEnergy = Right.GetMeanEnergy();
 
                     // The ordering is descending on cycle length, then attractor count, then mean
                     // energy, and ascending on node count and then edge count.
@@ -911,8 +910,8 @@ namespace CCNet_NET3_5
                         return -LeftBigCycle.CompareTo(RightBigCycle);
                     else if (Left.AllAttractors.Count != Right.AllAttractors.Count)
                         return -Left.AllAttractors.Count.CompareTo(Right.AllAttractors.Count);
-                    else if (LeftAttractors != RightAttractors)
-                        return -LeftAttractors.CompareTo(RightAttractors);
+                    else if (LeftEnergy != RightEnergy)
+                        return -LeftEnergy.CompareTo(RightEnergy);
                     else if (Left.GetNodesCount() != Right.GetNodesCount())
                         return Left.GetNodesCount().CompareTo(Right.GetNodesCount());
                     else
@@ -934,11 +933,11 @@ namespace CCNet_NET3_5
                 {
                     Int32 LeftBigCycle = Left.GetBiggestCycle();
                     Int32 RightBigCycle = Right.GetBiggestCycle();
-                    Single LeftAttractors = Left.GetMeanEnergy();
-                    Single RightAttractors = Right.GetMeanEnergy();
+                    Single LeftEnergy = Left.GetMeanEnergy();
+                    Single RightEnergy = Right.GetMeanEnergy();
 
-                    if (LeftAttractors != RightAttractors)
-                        return -LeftAttractors.CompareTo(RightAttractors);
+                    if (LeftEnergy != RightEnergy)
+                        return -LeftEnergy.CompareTo(RightEnergy);
                     else if (LeftBigCycle != RightBigCycle)
                         return -LeftBigCycle.CompareTo(RightBigCycle);
                     else if (Left.AllAttractors.Count != Right.AllAttractors.Count)
@@ -1019,15 +1018,15 @@ namespace CCNet_NET3_5
             {
                 Int32 LeftBigCycle = this.GetBiggestCycle();
                 Int32 RightBigCycle = Other.GetBiggestCycle();
-                Single LeftAttractors = this.GetMeanEnergy();
-                Single RightAttractors = Other.GetMeanEnergy();
+                Single LeftEnergy = this.GetMeanEnergy();
+                Single RightEnergy = Other.GetMeanEnergy();
 
                 if (this.AllAttractors.Count != Other.AllAttractors.Count)
                     return -this.AllAttractors.Count.CompareTo(Other.AllAttractors.Count);
                 else if (LeftBigCycle != RightBigCycle)
                     return -LeftBigCycle.CompareTo(RightBigCycle);
-                else if (LeftAttractors != RightAttractors)
-                    return -LeftAttractors.CompareTo(RightAttractors);
+                else if (LeftEnergy != RightEnergy)
+                    return -LeftEnergy.CompareTo(RightEnergy);
                 else if (this.GetNodesCount() != Other.GetNodesCount())
                     return this.GetNodesCount().CompareTo(Other.GetNodesCount());
                 else
