@@ -70,10 +70,10 @@ public class ButtonController : MonoBehaviour
     /// Only records the colours; the material changes on the next Update, so several calls in one
     /// frame cost one write.
     /// </summary>
-    public void SetColors(Color NormalColor, Color HighlightedColor)
+    public void SetColors(Color iTopColor, Color iBotColor)
     {
-        TopColor = NormalColor;
-        BotColor = HighlightedColor;
+        TopColor = iTopColor;
+        BotColor = iBotColor;
         ColorsToSet = true;
     }
 

@@ -62,7 +62,7 @@ public class FingerOperations : MonoBehaviour {
 
 		// Input is handled only in the Playing states; bit 7 is set in PlayingSandBox, PlayingSolo
 		// and PlayingAIOp and clear in every intro and main-screen state.
-		if (((int)GameControllerScript.MyGameState & (1<<7)) == 0)
+		if ((GameControllerScript.MyGameState & GameController.GameState.Playing) == 0)
 			return;
 
 		try {
@@ -198,19 +198,17 @@ public class FingerOperations : MonoBehaviour {
 
 				if (Input.GetMouseButton (1)) {
 					
-					float Control = 0f;
 					// Mouse X motion builds up over the hold, e.g. with speed 7 and a threshold of
-					// 20, about 3 units of drag to one side toggle the zoom. Control is always 0,
-					// so this compares against the total.
+					// 20, about 3 units of drag to one side toggle the zoom.
 					InitialClickDistance -= (Input.GetAxis ("Mouse X") * MovementSpeed);
 
 					if (GuiMainScript.ZoomedOutNIn) {
-						if (Control - InitialClickDistance> DistanceThreashold) {
+						if (-InitialClickDistance > DistanceThreashold) {
 							SoundsScript.PlaySoundEffect(Sounds.SoundType.ZoomIn);
 							GuiMainScript.ZoomedOutNIn = false;
 						}
 					} else {
-						if (InitialClickDistance - Control > DistanceThreashold) {
+						if (InitialClickDistance > DistanceThreashold) {
 							SoundsScript.PlaySoundEffect(Sounds.SoundType.ZoomOut);
 							GuiMainScript.ZoomedOutNIn = true;
 						}

@@ -7,12 +7,8 @@ using System.IO;
 
 public class GameController : MonoBehaviour {
 
-	private Camera           MyCamera                  ;
-	GameController 			 GameControllerScript	   ;
-	FingerOperations		 FingerOpsScript		   ;
 	GlobalUtilities 		 GlobalUtilitiesScript	   ;
 	NetworkController		 NetworkControllerScript   ;
-	Sounds					 SoundsScript  			   ;
 	GuiMainCtrl 		     GuiMainScript  		   ;
 	Function                 MyCNTKModel               ;
 
@@ -98,9 +94,9 @@ public class GameController : MonoBehaviour {
 				// Function.LoadModel reads from a file path. Its name is built from node count,
 				// net hash and the goal type.
 				if (!File.Exists (Application.persistentDataPath + "/" + ResourceName + ".dnn")) {
-					TextAsset Asd = Resources.Load (ResourceName, typeof(TextAsset)) as TextAsset;
+					TextAsset ModelAsset = Resources.Load (ResourceName, typeof(TextAsset)) as TextAsset;
 
-					File.WriteAllBytes (Application.persistentDataPath + "/" + ResourceName + ".dnn", Asd.bytes);
+					File.WriteAllBytes (Application.persistentDataPath + "/" + ResourceName + ".dnn", ModelAsset.bytes);
 				}
 				MyCNTKModel = Function.LoadModel(Application.persistentDataPath + "/" + ResourceName + ".dnn");
 			} 
@@ -304,10 +300,10 @@ public class GameController : MonoBehaviour {
 				AllActions.Add( new List<float>(){ EdgeIndxInputs, 1 });
 			if (NetworkControllerScript.EdgesParams[i][1]) 			// check the reroute option
 				for (int j = 0; j < CurrInputs[1].Count; j+=4) {
-					List<float> TestListRh = CurrInputs [1].GetRange (j, 4);
+					List<float> SlotInputs = CurrInputs [1].GetRange (j, 4);
 					// An edge slot with all four values -1 is an unused pair, so it is a valid
 					// reroute or add target.
-					if(TestListRh[1] == -1 && TestListRh[2] == -1 && TestListRh[3] == -1 && TestListRh[0] == -1)
+					if(SlotInputs[1] == -1 && SlotInputs[2] == -1 && SlotInputs[3] == -1 && SlotInputs[0] == -1)
 						AllActions.Add( new List<float>(){ EdgeIndxInputs, 2,  NodesIns + j });
 				}
 		}
@@ -315,8 +311,8 @@ public class GameController : MonoBehaviour {
 		// if all edges to all possible nodes go over all edges' inputs
 		if (NetworkControllerScript.MyCCNetwork.GetEdgesCount () < CurrLevel.MaxEdges) {
 			for (int j = 0; j < CurrInputs[1].Count; j+=4) {
-				List<float> TestListRrh = CurrInputs [1].GetRange (j, 4);
-				if (TestListRrh [1] == -1 && TestListRrh [2] == -1 && TestListRrh [3] == -1 && TestListRrh [0] == -1)
+				List<float> SlotInputs = CurrInputs [1].GetRange (j, 4);
+				if (SlotInputs [1] == -1 && SlotInputs [2] == -1 && SlotInputs [3] == -1 && SlotInputs [0] == -1)
 					AllActions.Add(new List<float> (){NodesIns + j, 3});		
 			}	
 		}
@@ -372,20 +368,20 @@ public class GameController : MonoBehaviour {
 
 		if (Action [0] >= NodesIns) { 
 		// it's an edge to be edited
-			int EmittingNode = (int)Math.Floor((double)((Action [0] - NodesIns) / EdgesIns));
+			int EmittingNode = (int)Math.Floor((Action [0] - NodesIns) / EdgesIns);
 			int ReceivingNode = (int)((Action [0] - NodesIns) % EdgesIns / 4);
 			ReceivingNode = ReceivingNode + (ReceivingNode < EmittingNode ? 0 : 1);
-			int AIedgeController = NetworkControllerScript.MyCCNetwork.GetEdgeID(EmittingNode, ReceivingNode);
+			int EdgeID = NetworkControllerScript.MyCCNetwork.GetEdgeID(EmittingNode, ReceivingNode);
 
 			if (Action [1] == 0)
-				NetworkControllerScript.SetEdgeExcitation (AIedgeController, (int)Action [2] > 0, true, 1);
+				NetworkControllerScript.SetEdgeExcitation (EdgeID, (int)Action [2] > 0, true, 1);
 			else if(Action[1] == 1)
-				NetworkControllerScript.RemoveEdge(AIedgeController, 1);
+				NetworkControllerScript.RemoveEdge(EdgeID, 1);
 			else if(Action[1] == 2){
-				int ClickedNode = (int)Math.Floor((double)((Action [2] - NodesIns) / EdgesIns));
+				int ClickedNode = (int)Math.Floor((Action [2] - NodesIns) / EdgesIns);
 				int ToBeConnected = (int)((Action [2] - NodesIns) % EdgesIns / 4);
 				ToBeConnected = ToBeConnected + (ToBeConnected < ClickedNode ? 0 : 1);
-				NetworkControllerScript.RerouteEdge(AIedgeController, ClickedNode , ToBeConnected, 1);
+				NetworkControllerScript.RerouteEdge(EdgeID, ClickedNode , ToBeConnected, 1);
 			} else{
 				NetworkControllerScript.KeepTempEdge (EmittingNode, ReceivingNode, 1);
 			}
@@ -408,7 +404,7 @@ public class GameController : MonoBehaviour {
 		
 		List<float> NodesIn = new List<float>();
 		List<float> EdgesIn = new List<float>();
-		List<List<float>> InputsWhatever = new List<List<float>> ();
+		List<List<float>> ActionInputs = new List<List<float>> ();
 				
 		Variable OutputVar = MyCNTKModel.Output;
 		
@@ -418,7 +414,7 @@ public class GameController : MonoBehaviour {
 		Dictionary<Variable, Value> InArgsMap = new Dictionary<Variable, Value>();
 		Dictionary<Variable, Value> SingleArgMap = new Dictionary<Variable, Value>();
 		
-		Value OutDict, NodesBV, EdgesBV;
+		Value OutValue, NodesBV, EdgesBV;
 		
 		List<List<float>> OutputValueTemp = new List<List<float>> ();
 		
@@ -428,9 +424,9 @@ public class GameController : MonoBehaviour {
 		
 		// create a list of value
 		for (int i = 0; i < AllActions.Count; i++) {
-			InputsWhatever = Action2Inputs (AllActions[i]);
-			NodesIn = InputsWhatever [0];
-			EdgesIn = InputsWhatever [1];
+			ActionInputs = Action2Inputs (AllActions[i]);
+			NodesIn = ActionInputs [0];
+			EdgesIn = ActionInputs [1];
 			
 			NodesBV = Value.CreateBatch (NodesVar.Shape, NodesIn, DeviceDescriptor.CPUDevice, false);
 			EdgesBV = Value.CreateBatch (EdgesVar.Shape, EdgesIn, DeviceDescriptor.CPUDevice, false);
@@ -444,9 +440,9 @@ public class GameController : MonoBehaviour {
 			
 			MyCNTKModel.Evaluate (InArgsMap, SingleArgMap, DeviceDescriptor.CPUDevice);
 			
-			OutDict = SingleArgMap [OutputVar];
+			OutValue = SingleArgMap [OutputVar];
 			
-			OutDict.CopyVariableValueTo (OutputVar, OutputValueTemp);
+			OutValue.CopyVariableValueTo (OutputVar, OutputValueTemp);
 
 			if(ValueNow  < OutputValueTemp[0][0]){
 				ValueNow = OutputValueTemp[0][0];
@@ -455,7 +451,7 @@ public class GameController : MonoBehaviour {
 
 			NodesBV.Dispose ();
 			EdgesBV.Dispose ();
-			OutDict.Dispose ();
+			OutValue.Dispose ();
 			InArgsMap.Remove (NodesVar);
 			InArgsMap.Remove (EdgesVar);
 			

@@ -15,15 +15,13 @@ public class GlobalUtilities : MonoBehaviour
 {
     // Local Scripts
     GameController GameControllerScript;
-    GuiMainCtrl GuiMainControlStrict;
+    GuiMainCtrl GuiMainScript;
     Sounds SoundsScript;
 
     // Global Utilities
 
     public GameObject ButtonOk;
     public GameObject InfoDitch;
-
-    Text CreditsText;
 
     public GameData MyGameData;
     public InfoSystem MySystemInfo;
@@ -165,7 +163,7 @@ public class GlobalUtilities : MonoBehaviour
             SoundsScript, ButtonOk, InfoDitch.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<Text>()
         );
         GameControllerScript = GetComponent<GameController>();
-        GuiMainControlStrict = GetComponent<GuiMainCtrl>();
+        GuiMainScript = GetComponent<GuiMainCtrl>();
 
         MyGameData.Load(this);
     }
@@ -175,7 +173,7 @@ public class GlobalUtilities : MonoBehaviour
         if (MySystemInfo.GetIsSet())
         {
             MySystemInfo.Show();
-            GuiMainControlStrict.SetEditActive(4, -1);
+            GuiMainScript.SetEditActive(4, -1);
         }
     }
 

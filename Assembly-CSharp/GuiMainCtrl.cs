@@ -542,24 +542,24 @@ public class GuiMainCtrl : MonoBehaviour
                 ButtonObj.transform.parent.GetChild(1).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 ButtonObj.transform.parent.GetChild(2).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 SetViewActive(0);
-                StatesScroller.OnClick(SetActive: true);
-                AttractorsScroller.OnClick(SetActive: true);
+                StatesScroller.OnClick(ForceClose: true);
+                AttractorsScroller.OnClick(ForceClose: true);
                 break;
             case "ButtonLimit":
                 ButtonObj.GetComponent<ButtonController>().IBeenClicked(true);
                 ButtonObj.transform.parent.GetChild(0).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 ButtonObj.transform.parent.GetChild(2).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 SetViewActive(1);
-                StatesScroller.OnClick(SetActive: true);
-                AttractorsScroller.OnClick(SetActive: true);
+                StatesScroller.OnClick(ForceClose: true);
+                AttractorsScroller.OnClick(ForceClose: true);
                 break;
             case "ButtonHistory":
                 ButtonObj.GetComponent<ButtonController>().IBeenClicked(true);
                 ButtonObj.transform.parent.GetChild(0).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 ButtonObj.transform.parent.GetChild(1).gameObject.GetComponent<ButtonController>().IBeenClicked(false, true, true);
                 SetViewActive(2);
-                StatesScroller.OnClick(SetActive: true);
-                AttractorsScroller.OnClick(SetActive: true);
+                StatesScroller.OnClick(ForceClose: true);
+                AttractorsScroller.OnClick(ForceClose: true);
                 break;
             #endregion
 
@@ -619,7 +619,7 @@ public class GuiMainCtrl : MonoBehaviour
                 // pending message keeps its panel in front.
                 if (GlobalUtilitiesScript.MySystemInfo.Acknowledged)
                 {
-                    SetEditActive(3);
+                    SetEditActive(EditPanelEnum.NonActive);
                 }
                 break;
             case "ButtonAddNode":
@@ -630,7 +630,7 @@ public class GuiMainCtrl : MonoBehaviour
                 NetworkControllerScript.NodeHasBeenClicked(NewNodeIndex - 1);
                 if (GlobalUtilitiesScript.MySystemInfo.Acknowledged)
                 {
-                    SetEditActive(0, NewNodeIndex - 1);
+                    SetEditActive(EditPanelEnum.NodesEdition, NewNodeIndex - 1);
                 }
                 break;
             case "ButtonApplyNodeEdits":
@@ -651,7 +651,7 @@ public class GuiMainCtrl : MonoBehaviour
                 NetworkControllerScript.EdgeHasBeenClicked(NewEdgeIndex - 1);
                 if (GlobalUtilitiesScript.MySystemInfo.Acknowledged)
                 {
-                    SetEditActive(1, NewEdgeIndex - 1);
+                    SetEditActive(EditPanelEnum.EdgesEdition, NewEdgeIndex - 1);
                 }
                 break;
             case "ButtonRemoveEdge":
@@ -659,7 +659,7 @@ public class GuiMainCtrl : MonoBehaviour
                 NetworkControllerScript.RemoveEdge(EdgeIndxSelected, GetSelectedGame(false) == GameController.GameState.PlayingAIOp ? -1 : 0);
                 if (GlobalUtilitiesScript.MySystemInfo.Acknowledged)
                 {
-                    SetEditActive(3);
+                    SetEditActive(EditPanelEnum.NonActive);
                 }
                 break;
             case "ButtonResetEdgeEdits":
@@ -981,18 +981,18 @@ public class GuiMainCtrl : MonoBehaviour
                                 break;
                     case LevelsPack.GameState.TriedNFailed:
                                 ThisBc.MyButtonState.SetState(0);
-                                ThisBc.SetColors(NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red),
-                                                 HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red));
+                                ThisBc.SetColors(iTopColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red),
+                                                 iBotColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red));
                                 break;
                     case LevelsPack.GameState.WonWithSolution:
                                 ThisBc.MyButtonState.SetState(0);
-                                ThisBc.SetColors(NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow),
-                                                 HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow));
+                                ThisBc.SetColors(iTopColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow),
+                                                 iBotColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow));
                                 break;
                     case LevelsPack.GameState.Won:
                                 ThisBc.MyButtonState.SetState(0);
-                                ThisBc.SetColors(NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green),
-                                                 HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green));
+                                ThisBc.SetColors(iTopColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green),
+                                                 iBotColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green));
                                 break;
                 }
             }
@@ -1013,7 +1013,7 @@ public class GuiMainCtrl : MonoBehaviour
             NetworkObj.transform.position = NetworkPreviewPos;
             NetworkObj.transform.localScale = NetworkPreviewScale;
             FillGameDescription();
-            SetEditActive(3);
+            SetEditActive(EditPanelEnum.NonActive);
             NetworkControllerScript.SetTooltips(true);
         }
         else
@@ -1199,7 +1199,7 @@ public class GuiMainCtrl : MonoBehaviour
     //selects the active canvas. its like the anim/view select function
     public void SetEditActive(int PanelID, int Index = -1)
     {
-        if (PanelID == 0)
+        if (PanelID == EditPanelEnum.NodesEdition)
         {
             // An index of -1 switches panels without refilling them.
             if (Index != -1)
@@ -1213,7 +1213,7 @@ public class GuiMainCtrl : MonoBehaviour
             EditInfoActive=EditInfoCanvas.interactable = false;
             EditNodeCanvas.transform.SetAsLastSibling();
         }
-        else if (PanelID == 1)
+        else if (PanelID == EditPanelEnum.EdgesEdition)
         {
             if (Index != -1)
             {
@@ -1274,7 +1274,7 @@ public class GuiMainCtrl : MonoBehaviour
                 }
             }
         }
-        else if (PanelID == 3)
+        else if (PanelID == EditPanelEnum.NonActive)
         {
             FillGameDescription();
             EditNodeActive = EditNodeCanvas.interactable = false;
@@ -1321,7 +1321,7 @@ public class GuiMainCtrl : MonoBehaviour
         int RoleID = NetworkControllerScript.MyCCNetwork.GetStateAttractorID(ThisNum);
         RoleText.text = RoleID.ToString((SpecialCase ? string.Empty : "X") + Flr);
         //but might be also defined ID.ToString() which shows in binary
-        ((ButtonController)ThisVtr.GetChild(1).GetComponent<ButtonController>()).MyButtonState.SetState(
+        ThisVtr.GetChild(1).GetComponent<ButtonController>().MyButtonState.SetState(
             NetworkControllerScript.MyCCNetwork.BelongsStateInCycle(ThisNum) ? 0 : 1);
         // The text box keeps a running trail of visited states. The newest state is highlighted
         // and followed by its next state in a larger size.
@@ -1368,7 +1368,7 @@ public class GuiMainCtrl : MonoBehaviour
         // The final element of the split is never shown, so only Length-1 entries are laid out.
         // They go into 3 columns, filled column by column. For example, 7 entries give Rows =
         // ceil(7/3) = 3, and column 1 holds entries 3 to 5.
-        int Rows = (int)Math.Ceiling((float)(ThisAttractor.Length - 1) / (float)Cols);
+        int Rows = (int)Math.Ceiling((float)(ThisAttractor.Length - 1) / Cols);
         string DescriptionText = string.Empty;
         for (int Cln = 0; Cln < Cols; Cln++)
         {
@@ -1473,7 +1473,7 @@ public class GuiMainCtrl : MonoBehaviour
         }
         ThisVtr.GetChild(2).GetChild(0).GetChild(0).GetComponent<Text>().text = Res;
         ThisVtr.GetChild(3).GetComponent<Text>().text = NetworkControllerScript.MyCCNetwork.GetNodeThreshold(Index).ToString();
-        ((Slider)ThisVtr.GetChild(4).GetComponent<Slider>()).value = NetworkControllerScript.MyCCNetwork.GetNodeThreshold(Index);
+        ThisVtr.GetChild(4).GetComponent<Slider>().value = NetworkControllerScript.MyCCNetwork.GetNodeThreshold(Index);
         //Validity of threshold is checked in that function
         EvaluateNodeEdits();
     }
@@ -1484,7 +1484,7 @@ public class GuiMainCtrl : MonoBehaviour
         // button. EvaluateNodeEdits then compares the slider with the stored threshold to enable
         // apply or reset.
         Transform ThisVtr = EditNodeCanvas.transform;
-        ThisVtr.GetChild(3).GetComponent<Text>().text = ((Slider)ThisVtr.GetChild(4).GetComponent<Slider>()).value.ToString();
+        ThisVtr.GetChild(3).GetComponent<Text>().text = ThisVtr.GetChild(4).GetComponent<Slider>().value.ToString();
         NetworkControllerScript.SetNodeThreshold(NodeIndxSelected, (int)ThisVtr.GetChild(4).GetComponent<Slider>().value, false, 1);
         EvaluateNodeEdits();
     }
@@ -1550,29 +1550,29 @@ public class GuiMainCtrl : MonoBehaviour
             switch (GameControllerScript.CurrLevel.MyGameState)
             {
                 case LevelsPack.GameState.NotPlayed:
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(1);
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().MyButtonState.SetState(1);
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You have never tried this Level.";
                     break;
                 case LevelsPack.GameState.TriedNFailed:
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(0);
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).SetColors(
-                        NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red),
-                        HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red));
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().MyButtonState.SetState(0);
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().SetColors(
+                        iTopColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red),
+                        iBotColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Red));
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You tried this level on " + GameControllerScript.CurrLevel.RelativeDate.ToString("dd-MMM-yy") + " end failed.";
                     break;
                 case LevelsPack.GameState.WonWithSolution:
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(0);
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).SetColors(
-                        NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow),
-                        HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow));
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().MyButtonState.SetState(0);
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().SetColors(
+                        iTopColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow),
+                        iBotColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Yellow));
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You solved this level on " + GameControllerScript.CurrLevel.RelativeDate.ToString("dd-MMM-yy") + 
                         " by looking at the solution. It will be reset in " +(GameControllerScript.CurrLevel.RelativeDate + new TimeSpan(30, 0, 0, 0) - DateTime.Now).Days + " days.";
                     break;
                 case LevelsPack.GameState.Won:
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).MyButtonState.SetState(0);
-                    ((ButtonController)EDCanvasTr.GetChild(6).GetComponent<ButtonController>()).SetColors(
-                        NormalColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green),
-                        HighlightedColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green));
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().MyButtonState.SetState(0);
+                    EDCanvasTr.GetChild(6).GetComponent<ButtonController>().SetColors(
+                        iTopColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green),
+                        iBotColor: GlobalUtilitiesScript.GetColor(GlobalUtilities.ColorCode.Green));
                     EDCanvasTr.GetChild(5).GetComponent<Text>().text = "You completed this level on " + GameControllerScript.CurrLevel.RelativeDate.ToString("dd-MMM-yy") + ".";
                     break;
             }
@@ -1765,7 +1765,7 @@ public class GuiMainCtrl : MonoBehaviour
                 CanRemoveNode = false;
                 CanRemoveNodeNote = "\nCannot Remove Selected Node.";
             }
-            if (((Slider)EDCanvasTr.GetChild(4).GetComponent<Slider>()).value == NetworkControllerScript.MyCCNetwork.GetNodeThreshold(NodeIndxSelected))
+            if (EDCanvasTr.GetChild(4).GetComponent<Slider>().value == NetworkControllerScript.MyCCNetwork.GetNodeThreshold(NodeIndxSelected))
             {
                 CanApplyEdit = false;
                 CanResetEdit = false;
@@ -1794,9 +1794,9 @@ public class GuiMainCtrl : MonoBehaviour
         // Finger edge creation is blocked when the level's edge limit is reached.
         // EvaluateEdgeEdits overwrites this flag with its own result.
         FingerOpsScript.BlockedEdgeCreation = (NetworkControllerScript.MyCCNetwork.GetEdgesCount() == GameControllerScript.CurrLevel.MaxEdges);
-        ((Slider)EDCanvasTr.GetChild(4).GetComponent<Slider>()).interactable = CanEditThreshold;
+        EDCanvasTr.GetChild(4).GetComponent<Slider>().interactable = CanEditThreshold;
 
-        ((Text)EDCanvasTr.GetChild(5).GetChild(0).GetComponent<Text>()).text = CanEditThresholdNote + CanAddNodeNote + CanRemoveNodeNote + CanApplyNodeEditsNote;
+        EDCanvasTr.GetChild(5).GetChild(0).GetComponent<Text>().text = CanEditThresholdNote + CanAddNodeNote + CanRemoveNodeNote + CanApplyNodeEditsNote;
 
         EDCanvasTr.GetChild(6).GetComponent<ButtonController>().SetActive(CanRemoveNode);
         EDCanvasTr.GetChild(7).GetComponent<ButtonController>().SetActive(CanAddNode);
@@ -1809,12 +1809,12 @@ public class GuiMainCtrl : MonoBehaviour
         Transform EDCanvasTr = EditEdgeCanvas.transform;
         int InN = InNodesScroller.GetSelection(false);
         int OutN = OutNodesScroller.GetSelection(false);
-        bool CanEditThreshold = false;
+        bool CanEditExcitatory = false;
         bool CanAddEdge = false;
         bool CanRemoveEdge = false;
         bool CanApplyEdit = false;
         bool CanResetEdit = false;
-        bool CanEditType = ((ButtonController)EDCanvasTr.GetChild(3).GetComponent<ButtonController>()).MyButtonState.GetState() == 0;
+        bool ExcitatorySelected = EDCanvasTr.GetChild(3).GetComponent<ButtonController>().MyButtonState.GetState() == 0;
         bool IIsSomethingModified = false;
         // An edge edit needs a selected edge and different in and out nodes.
         if (InN != OutN && EdgeIndxSelected != -1)
@@ -1823,12 +1823,12 @@ public class GuiMainCtrl : MonoBehaviour
             // the type.
             if (GameControllerScript.CurrLevel.MyGameType == GameType.SandBox || NetworkControllerScript.EdgesParams[EdgeIndxSelected][2])
             {
-                CanEditThreshold = true;
+                CanEditExcitatory = true;
                 CanEditExcitatoryNote = string.Empty;
             }
             else
             {
-                CanEditThreshold = false;
+                CanEditExcitatory = false;
                 CanEditExcitatoryNote = "Cannot modify Edge Type.";
             }
             if (NetworkControllerScript.MyCCNetwork.GetEdgesCount() == GameControllerScript.CurrLevel.MaxEdges)
@@ -1875,7 +1875,7 @@ public class GuiMainCtrl : MonoBehaviour
             }
             // A reroute and a type change together are refused, so apply does only one kind of
             // change per press.
-            if (CanEditType != NetworkControllerScript.MyCCNetwork.IsEdgeExcitatory(EdgeIndxSelected))
+            if (ExcitatorySelected != NetworkControllerScript.MyCCNetwork.IsEdgeExcitatory(EdgeIndxSelected))
             {
                 if (IIsSomethingModified)
                 {
@@ -1893,7 +1893,7 @@ public class GuiMainCtrl : MonoBehaviour
             }
             if (InN == NetworkControllerScript.MyCCNetwork.GetEdgeInConnection(EdgeIndxSelected) &&
                 OutN == NetworkControllerScript.MyCCNetwork.GetEdgeOutConnection(EdgeIndxSelected) &&
-                CanEditType == NetworkControllerScript.MyCCNetwork.IsEdgeExcitatory(EdgeIndxSelected))
+                ExcitatorySelected == NetworkControllerScript.MyCCNetwork.IsEdgeExcitatory(EdgeIndxSelected))
             {
                 CanResetEdit = false;
                 CanResetEdgeEditsNote = "<color=#FFFFFFFF>\nPlease make a modification.</color>";
@@ -1906,7 +1906,7 @@ public class GuiMainCtrl : MonoBehaviour
         }
         else
         {
-            CanEditThreshold = false;
+            CanEditExcitatory = false;
             CanAddEdge = false;
             CanRemoveEdge = false;
             CanResetEdit = true;
@@ -1925,9 +1925,9 @@ public class GuiMainCtrl : MonoBehaviour
             CanResetEdgeEditsNote = string.Empty;
         }
         FingerOpsScript.BlockedEdgeCreation = !CanAddEdge;
-        ((Text)EDCanvasTr.GetChild(4).GetChild(0).GetComponent<Text>()).text = CanEditExcitatoryNote +
+        EDCanvasTr.GetChild(4).GetChild(0).GetComponent<Text>().text = CanEditExcitatoryNote +
             CanAddEdgeNote + CanRemoveEdgeNote + CanApplyEdgeEditsNote+CanResetEdgeEditsNote;
-        ((ButtonController)EDCanvasTr.GetChild(3).GetComponent<ButtonController>()).SetActive(CanEditThreshold);
+        EDCanvasTr.GetChild(3).GetComponent<ButtonController>().SetActive(CanEditExcitatory);
         EDCanvasTr.GetChild(9).GetComponent<ButtonController>().SetActive(CanAddEdge);
         EDCanvasTr.GetChild(10).GetComponent<ButtonController>().SetActive(CanRemoveEdge);
         EDCanvasTr.GetChild(11).GetComponent<ButtonController>().SetActive(CanResetEdit);

@@ -169,16 +169,16 @@ public class NetworkController : MonoBehaviour {
     /// being removed.
     /// </summary>
     public int RemoveNode(int NodeIdx) {
-            List<int> Test = MyCCNetwork.GetNodeInPort(NodeIdx);
-            Test.AddRange(MyCCNetwork.GetNodeOutPort(NodeIdx));
+            List<int> NodeEdges = MyCCNetwork.GetNodeInPort(NodeIdx);
+            NodeEdges.AddRange(MyCCNetwork.GetNodeOutPort(NodeIdx));
             // Edge indices are removed from highest to lowest, so the lower indices still to be
             // removed stay valid in AllEdgeObjects and EdgesParams. Destroy is deferred to the end
             // of the frame, so GetChild still sees the same children throughout this loop.
-            Test.Sort();
-            for (int cnt = Test.Count - 1; cnt >= 0; cnt--) {
-                Destroy(EdgeParent.transform.GetChild(Test[cnt]).gameObject);
-                AllEdgeObjects.RemoveAt(Test[cnt]);
-                EdgesParams.RemoveAt(Test[cnt]);
+            NodeEdges.Sort();
+            for (int cnt = NodeEdges.Count - 1; cnt >= 0; cnt--) {
+                Destroy(EdgeParent.transform.GetChild(NodeEdges[cnt]).gameObject);
+                AllEdgeObjects.RemoveAt(NodeEdges[cnt]);
+                EdgesParams.RemoveAt(NodeEdges[cnt]);
             }
             // Names carry the index, so they are rewritten after every removal to stay in step
             // with the list position.
@@ -228,11 +228,11 @@ public class NetworkController : MonoBehaviour {
             // bounds check matters during ConstructNetwork, where the reverse edge may have a
             // higher index whose visual is not created yet. The pair is marked when that later
             // edge is added.
-            int Questionable = MyCCNetwork.GetEdgeID(ToNodeIdx, FromNodeIdx);
-            if (Questionable != -1) {
+            int ReverseEdge = MyCCNetwork.GetEdgeID(ToNodeIdx, FromNodeIdx);
+            if (ReverseEdge != -1) {
                 AllEdgeObjects[AllEdgeObjects.Count - 1].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OneWay;
-                if (Questionable < AllEdgeObjects.Count) {
-                    AllEdgeObjects[Questionable].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OtherWay;
+                if (ReverseEdge < AllEdgeObjects.Count) {
+                    AllEdgeObjects[ReverseEdge].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OtherWay;
                 }
             }
         return MyCCNetwork.GetEdgesCount();
@@ -243,10 +243,10 @@ public class NetworkController : MonoBehaviour {
 
             // The reverse partner loses its pairing and replays its attach animation to redraw
             // alone.
-            int Questionable = MyCCNetwork.GetEdgeID(MyCCNetwork.GetEdgeOutConnection(EdgeIdx), MyCCNetwork.GetEdgeInConnection(EdgeIdx));
-            if (Questionable != -1) {
-                AllEdgeObjects[Questionable].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.True;
-                AllEdgeObjects[Questionable].GetComponent<Animator>().Play("EdgeAttach");
+            int ReverseEdge = MyCCNetwork.GetEdgeID(MyCCNetwork.GetEdgeOutConnection(EdgeIdx), MyCCNetwork.GetEdgeInConnection(EdgeIdx));
+            if (ReverseEdge != -1) {
+                AllEdgeObjects[ReverseEdge].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.True;
+                AllEdgeObjects[ReverseEdge].GetComponent<Animator>().Play("EdgeAttach");
             }
 
             CCNet.NetworkCommand CurrCommand = new NetworkCommand(NetworkCommand.CommandTypes.RemoveEdge, EdgeIdx, -1, -1);
@@ -352,11 +352,11 @@ public class NetworkController : MonoBehaviour {
             AllEdgeObjects[OldPartner].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.True;
         }
         AllEdgeObjects[EdgeID].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.True;
-        int Questionable = MyCCNetwork.GetEdgeID(NewOutNode, NewInNode);
-        if (Questionable != -1) {
+        int ReverseEdge = MyCCNetwork.GetEdgeID(NewOutNode, NewInNode);
+        if (ReverseEdge != -1) {
             AllEdgeObjects[EdgeID].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OneWay;
-            if (Questionable < AllEdgeObjects.Count) {
-                AllEdgeObjects[Questionable].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OtherWay;
+            if (ReverseEdge < AllEdgeObjects.Count) {
+                AllEdgeObjects[ReverseEdge].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OtherWay;
             }
         }
 
@@ -628,11 +628,11 @@ public class NetworkController : MonoBehaviour {
             AllEdgeObjects.Add(TempEdge);
             AllEdgeObjects[AllEdgeObjects.Count - 1].name = "E_" + (AllEdgeObjects.Count - 1);
             AllEdgeObjects[AllEdgeObjects.Count - 1].GetComponent<Animator>().enabled = true;
-            int Questionable = MyCCNetwork.GetEdgeID(ToNodeIdx, FromNodeIdx);
-            if (Questionable != -1) {
+            int ReverseEdge = MyCCNetwork.GetEdgeID(ToNodeIdx, FromNodeIdx);
+            if (ReverseEdge != -1) {
                 AllEdgeObjects[AllEdgeObjects.Count - 1].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OneWay;
-                AllEdgeObjects[Questionable].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OtherWay;
-                AllEdgeObjects[Questionable].GetComponent<Animator>().Play("EdgeAttach");
+                AllEdgeObjects[ReverseEdge].GetComponent<EdgeController>().Alone = EdgeController.AloneTypes.OtherWay;
+                AllEdgeObjects[ReverseEdge].GetComponent<Animator>().Play("EdgeAttach");
             }
             AllEdgeObjects[AllEdgeObjects.Count - 1].GetComponent<Animator>().Play("EdgeAttach");
             TempEdge = null;

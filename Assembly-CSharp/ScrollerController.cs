@@ -68,7 +68,7 @@ public class ScrollerController : MonoBehaviour {
 		ParentTransform.offsetMin = Vector3.zero;
 	}
 
-	public void	OnClick(bool SetActive)
+	public void	OnClick(bool ForceClose)
 	{
 		if (Active == true)
 		{
@@ -80,7 +80,7 @@ public class ScrollerController : MonoBehaviour {
 				return ;
 			}
 
-			Expanded = SetActive == true ? false : !Expanded;
+			Expanded = ForceClose == true ? false : !Expanded;
 
 			if (ParentTransform.name == "StatesScroller" || ParentTransform.name == "AttractorsScroller")
 			{
@@ -89,11 +89,11 @@ public class ScrollerController : MonoBehaviour {
 				if (Expanded == true)
 					GuiMainScript.SetEditActive(2);
 				else if (GuiMainScript.NodeIndxSelected != -1)
-					GuiMainScript.SetEditActive(0);
+					GuiMainScript.SetEditActive(GuiMainCtrl.EditPanelEnum.NodesEdition);
 				else if (GuiMainScript.EdgeIndxSelected != -1)
-					GuiMainScript.SetEditActive(1);
+					GuiMainScript.SetEditActive(GuiMainCtrl.EditPanelEnum.EdgesEdition);
 				else
-					GuiMainScript.SetEditActive(3);
+					GuiMainScript.SetEditActive(GuiMainCtrl.EditPanelEnum.NonActive);
 			}
 		}
 	}
