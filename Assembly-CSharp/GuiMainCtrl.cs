@@ -1812,7 +1812,6 @@ public class GuiMainCtrl : MonoBehaviour
         bool CanEditExcitatory = false;
         bool CanAddEdge = false;
         bool CanRemoveEdge = false;
-        bool CanApplyEdit = false;
         bool CanResetEdit = false;
         bool ExcitatorySelected = EDCanvasTr.GetChild(3).GetComponent<ButtonController>().MyButtonState.GetState() == 0;
         bool IIsSomethingModified = false;
